@@ -1,0 +1,107 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using static WeldeTia.FarmaNode;
+
+namespace WeldeTia.CustomUserControls
+{
+    /// <summary>
+    /// Interaction logic for HlasenieYearPanel.xaml
+    /// </summary>
+    public partial class HlasenieYearPanel : UserControl, System.ComponentModel.INotifyPropertyChanged
+    {
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+
+
+        public HlasenieYearPanel()
+        {
+            InitializeComponent();
+        }
+
+        protected void OnPropertyChanged([CallerMemberName] string propertyName = "")
+        {
+            if (PropertyChanged != null)
+            {
+                PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
+            }
+        }
+
+        /// <summary>
+        /// Each non-null YearNode context refreshes the header year and replaces the month list; a
+        /// null context keeps the previous year and months on screen. The context must be a
+        /// YearNode whose Year has a value.
+        /// </summary>
+        private void wrapperControl_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            if (e.NewValue != null)
+            {
+                var newYearNode = e.NewValue as YearNode;
+                this.Year = newYearNode.Year.Value;
+                this.CreatedMonths = new ObservableCollection<KeyValuePair<int, string>>(newYearNode.GetCreatedHlasenia());
+            }
+        }
+
+
+        private int year;
+        public int Year
+        {
+            get
+            {
+                return year;
+            }
+            set
+            {
+                year = value;
+                OnPropertyChanged("Year");
+            }
+        }
+
+        private ObservableCollection<KeyValuePair<int, string>> candidateMonths;
+        public ObservableCollection<KeyValuePair<int, string>> CandidateMonths
+        {
+            get { return candidateMonths; }
+            set
+            {
+                candidateMonths = value;
+                OnPropertyChanged("CandidateMonths");
+            }
+        }
+
+        private ObservableCollection<KeyValuePair<int, string>> createdMonths;
+        /// <summary>
+        /// Replacing the whole collection, not its contents, is what notifies the ElementName
+        /// binding so the month list redraws.
+        /// </summary>
+        public ObservableCollection<KeyValuePair<int, string>> CreatedMonths
+        {
+            get { return createdMonths; }
+            set
+            {
+                this.createdMonths = value;
+                OnPropertyChanged("CreatedMonths");
+            }
+        }
+
+        /// <summary>
+        /// Each month item's DataContext is a pair from CreatedMonths, and its Key must match the
+        /// Month of exactly one MonthNode, or Single throws. The panel must sit inside a
+        /// MainWindow.
+        /// </summary>
+        private void MonthClicked(object sender, MouseButtonEventArgs e)
+        {
+            var yearNode = this.DataContext as YearNode;
+
+            var clickedDataContext = (KeyValuePair<int, string>)(sender as TextBlock).DataContext;
+            var clickedMonthNode = (yearNode.Months.Source as ObservableCollection<MonthNode>)
+                .Single(x => x.Month == clickedDataContext.Key);
+
+            var mainWindow = Window.GetWindow(this) as MainWindow;
+            mainWindow.SelectMonth(clickedMonthNode);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace WeldeTia.Enums
+{
+	/// <summary>
+	/// Direction of a movement entry, either PRISUN or ODSUN.
+	/// </summary>
+	public enum PresunType
+	{
+		PRISUN,
+		ODSUN
+	}
+}

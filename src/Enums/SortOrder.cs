@@ -1,0 +1,7 @@
+namespace WeldeTia.Enums
+{
+	/// <summary>
+	/// Date direction for RegisterComparer; only ASC sorts oldest first.
+	/// </summary>
+	public enum SortOrder { ASC, DESC}
+}
