@@ -7,7 +7,6 @@ using Xceed.Wpf.Toolkit;
 using System.Windows.Controls.Primitives;
 using WeldeTia.Enums;
 using WeldeTia.db;
-using WeldeTia.Controls;
 
 namespace WeldeTia
 {

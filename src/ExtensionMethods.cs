@@ -13,6 +13,7 @@ using WeldeTia.db;
 using WeldeTia.Enums;
 using WeldeTia.Interfaces;
 using WeldeTia.ViewModels;
+using WeldeTia.Utils;
 
 namespace WeldeTia
 {
@@ -158,7 +159,7 @@ namespace WeldeTia
         #region DbContext
 
         #region Select
-        public static Farma GetFarma(string cisloFarmy)
+        public static Farma GetFarma(this string cisloFarmy)
         {
             return DatabaseUtils.Instance.SelectByID(cisloFarmy);
         }

@@ -70,7 +70,7 @@ namespace WeldeTia.PDF
 				HorizontalAlignment = PdfPCell.ALIGN_MIDDLE,
 				VerticalAlignment = PdfPCell.ALIGN_CENTER,
 				BorderWidth = 2f,
-				BackgroundColor = Color.ORANGE,
+				BackgroundColor = BaseColor.Orange,
 				PaddingTop = 5f,
 				PaddingBottom = 5f
 			};
@@ -110,7 +110,7 @@ namespace WeldeTia.PDF
 				HorizontalAlignment = PdfPCell.ALIGN_CENTER,
 				VerticalAlignment = PdfPCell.ALIGN_MIDDLE,
 				BorderWidth = 2f,
-				BackgroundColor = Color.ORANGE,
+				BackgroundColor = BaseColor.Orange,
 				PaddingTop = 5f,
 				PaddingBottom = 5f
 			};
@@ -139,7 +139,7 @@ namespace WeldeTia.PDF
 				HorizontalAlignment = PdfPCell.ALIGN_CENTER,
 				VerticalAlignment = PdfPCell.ALIGN_MIDDLE,
 				BorderWidth = 2f,
-				BackgroundColor = Color.ORANGE
+				BackgroundColor = BaseColor.Orange
 			};
 			dateTable.AddCell(hlasenieRok);
 			PdfPCell hlasenieRok1 = new PdfPCell()
@@ -177,7 +177,7 @@ namespace WeldeTia.PDF
 				HorizontalAlignment = PdfPCell.ALIGN_CENTER,
 				VerticalAlignment = PdfPCell.ALIGN_MIDDLE,
 				BorderWidth = 2f,
-				BackgroundColor = Color.ORANGE,
+				BackgroundColor = BaseColor.Orange,
 				PaddingTop = 5f,
 				PaddingBottom = 5f
 			};

@@ -68,7 +68,7 @@ namespace WeldeTia.PDF
                 doc.Add(new Paragraph(" ") { SpacingAfter = 80 });
                 PdfPTable table = new PdfPTable(41) { WidthPercentage = 100 };
                 PdfPCell[] headerRows = new PdfPCell[41];
-                headerRows.ForEach(x => x = new PdfPCell() { Border = 0 });
+                headerRows.ForEach<PdfPCell>(x => x = new PdfPCell() { Border = 0 });
 
                 // Each header cell sits at the index of the first column it spans. Column map: A
                 // 0, B 1, C 2, D 3–4, E 5–11, F 12–18, G 19–25, H 26–32, I 33–38, J 39–40.
@@ -84,7 +84,7 @@ namespace WeldeTia.PDF
                 table.Rows.Add(new PdfPRow(headerRows));
 
                 headerRows = new PdfPCell[41];
-                headerRows.ForEach(x => x = new PdfPCell() { Border = 0 });
+                headerRows.ForEach<PdfPCell>(x => x = new PdfPCell() { Border = 0 });
                 headerRows[1] = new PdfPCell() { Phrase = new Phrase("Druh", headerFont), Rowspan = 2, Rotation = 90, HorizontalAlignment = 1, VerticalAlignment = 5 };
                 headerRows[2] = new PdfPCell() { Phrase = new Phrase("Kategória", headerFont), Rowspan = 2, Rotation = 90, HorizontalAlignment = 1, VerticalAlignment = 5 };
                 headerRows[3] = new PdfPCell() { Phrase = new Phrase("Charakter\nchovu", headerFont), Rowspan = 2, Colspan = 2, Rotation = 90, HorizontalAlignment = 1, VerticalAlignment = 5 };
@@ -92,14 +92,14 @@ namespace WeldeTia.PDF
                 table.Rows.Add(new PdfPRow(headerRows));
 
                 headerRows = new PdfPCell[41];
-                headerRows.ForEach(x => x = new PdfPCell() { Border = 0 });
+                headerRows.ForEach<PdfPCell>(x => x = new PdfPCell() { Border = 0 });
                 headerRows[33] = new PdfPCell() { Phrase = new Phrase("počet ks", headerFont), Colspan = 6, HorizontalAlignment = 1, VerticalAlignment = 5 };
                 headerRows[39] = new PdfPCell() { Phrase = new Phrase("kód krajiny", headerFont), Colspan = 2, HorizontalAlignment = 1, VerticalAlignment = 5 };
 
                 table.Rows.Add(new PdfPRow(headerRows));
 
                 headerRows = new PdfPCell[41];
-                headerRows.ForEach(x => x = new PdfPCell() { Border = 0 });
+                headerRows.ForEach<PdfPCell>(x => x = new PdfPCell() { Border = 0 });
                 headerRows[0] = new PdfPCell() { Phrase = new Phrase("A", headerFont), HorizontalAlignment = 1, VerticalAlignment = 5 };
                 headerRows[1] = new PdfPCell() { Phrase = new Phrase("B", headerFont), HorizontalAlignment = 1, VerticalAlignment = 5 };
                 headerRows[2] = new PdfPCell() { Phrase = new Phrase("C", headerFont), HorizontalAlignment = 1, VerticalAlignment = 5 };
@@ -217,7 +217,7 @@ namespace WeldeTia.PDF
                 doc.Add(new Paragraph(" ") { SpacingAfter = 90 });
                 PdfPTable table = new PdfPTable(51) { WidthPercentage = 100 };
                 PdfPCell[] headerRows = new PdfPCell[51];
-                headerRows.ForEach(x => x = new PdfPCell() { Border = 0 });
+                headerRows.ForEach<PdfPCell>(x => x = new PdfPCell() { Border = 0 });
 
                 // Column map: A 0, B 1, C 2, D 3–4, E 5–11, F 12–17, G 18–22, H 23–27, I 28–33, J
                 // 34–35, K 36–41, L 42–43, M 44–50.
@@ -235,7 +235,7 @@ namespace WeldeTia.PDF
                 table.Rows.Add(new PdfPRow(headerRows));
 
                 headerRows = new PdfPCell[51];
-                headerRows.ForEach(x => x = new PdfPCell() { Border = 0 });
+                headerRows.ForEach<PdfPCell>(x => x = new PdfPCell() { Border = 0 });
                 headerRows[1] = new PdfPCell() { Phrase = new Phrase("Druh", headerFont), Rowspan = 2, Rotation = 90, HorizontalAlignment = 1, VerticalAlignment = 5 };
                 headerRows[2] = new PdfPCell() { Phrase = new Phrase("Kategória", headerFont), Rowspan = 2, Rotation = 90, HorizontalAlignment = 1, VerticalAlignment = 5 };
                 headerRows[3] = new PdfPCell() { Phrase = new Phrase("Charakter\nchovu", headerFont), Rowspan = 2, Colspan = 2, Rotation = 90, HorizontalAlignment = 1, VerticalAlignment = 5 };
@@ -243,7 +243,7 @@ namespace WeldeTia.PDF
                 table.Rows.Add(new PdfPRow(headerRows));
 
                 headerRows = new PdfPCell[51];
-                headerRows.ForEach(x => x = new PdfPCell() { Border = 0 });
+                headerRows.ForEach<PdfPCell>(x => x = new PdfPCell() { Border = 0 });
                 headerRows[28] = new PdfPCell() { Phrase = new Phrase("počet ks", headerFont), Colspan = 6, HorizontalAlignment = 1, VerticalAlignment = 5 };
                 headerRows[34] = new PdfPCell() { Phrase = new Phrase("kód krajiny", headerFont), Colspan = 2, HorizontalAlignment = 1, VerticalAlignment = 5 };
                 headerRows[36] = new PdfPCell() { Phrase = new Phrase("počet ks", headerFont), Colspan = 6, HorizontalAlignment = 1, VerticalAlignment = 5 };
@@ -252,7 +252,7 @@ namespace WeldeTia.PDF
                 table.Rows.Add(new PdfPRow(headerRows));
 
                 headerRows = new PdfPCell[51];
-                headerRows.ForEach(x => x = new PdfPCell() { Border = 0 });
+                headerRows.ForEach<PdfPCell>(x => x = new PdfPCell() { Border = 0 });
                 headerRows[0] = new PdfPCell() { Phrase = new Phrase("A", headerFont), HorizontalAlignment = 1, VerticalAlignment = 5 };
                 headerRows[1] = new PdfPCell() { Phrase = new Phrase("B", headerFont), HorizontalAlignment = 1, VerticalAlignment = 5 };
                 headerRows[2] = new PdfPCell() { Phrase = new Phrase("C", headerFont), HorizontalAlignment = 1, VerticalAlignment = 5 };
@@ -408,8 +408,8 @@ namespace WeldeTia.PDF
             // 11–15. This needs at least 19 rows, which the padding to 20 data rows provides.
             for (int row = 4; row < 9; row++)
             {
-                (table.Rows[row] as PdfPRow).GetCells().ForEach(x => x.BackgroundColor = iTextSharp.text.Color.ORANGE);
-                (table.Rows[row + (10)] as PdfPRow).GetCells().ForEach(x => x.BackgroundColor = iTextSharp.text.Color.ORANGE);
+                (table.Rows[row] as PdfPRow).GetCells().ForEach(x => x.BackgroundColor = BaseColor.Orange);
+                (table.Rows[row + (10)] as PdfPRow).GetCells().ForEach(x => x.BackgroundColor = BaseColor.Orange);
             }
         }
 
@@ -427,7 +427,7 @@ namespace WeldeTia.PDF
         {
             int rows = isLiahen ? 41 : 51;
             PdfPCell[] recordRowCells = new PdfPCell[rows];
-            recordRowCells.ForEach(x => x = new PdfPCell() { HorizontalAlignment = 1, VerticalAlignment = 5, BorderColor = Color.GRAY, UseVariableBorders = true });
+            recordRowCells.ForEach<PdfPCell>(x => x = new PdfPCell() { HorizontalAlignment = 1, VerticalAlignment = 5, BorderColor = BaseColor.Gray, UseVariableBorders = true });
             // The row number comes from rowCounter before the row is added. AddRow then increments
             // it, so each row must be added before the next is built or two rows get the same
             // number.
@@ -469,7 +469,7 @@ namespace WeldeTia.PDF
                 {
                     for (int i = 0; i < rowItem.Length; i++)
                     {
-                        rowItem[i].BorderColorTop = Color.BLACK;
+                        rowItem[i].BorderColorTop = BaseColor.Black;
                         rowItem[i].BorderWidthTop = 1;
                     }
                 }
@@ -477,7 +477,7 @@ namespace WeldeTia.PDF
                 {
                     for (int i = 0; i < rowItem.Length; i++)
                     {
-                        rowItem[i].BorderColorBottom = Color.BLACK;
+                        rowItem[i].BorderColorBottom = BaseColor.Black;
                         rowItem[i].BorderWidthBottom = 1;
                     }
                 }
@@ -487,32 +487,32 @@ namespace WeldeTia.PDF
                     rowItem[0].BorderWidthLeft = 1;
                     rowItem[50].BorderWidthRight = 1;
                 }
-                rowItem[0].BorderColorLeft = Color.BLACK;
-                rowItem[0].BorderColorRight = Color.BLACK;
+                rowItem[0].BorderColorLeft = BaseColor.Black;
+                rowItem[0].BorderColorRight = BaseColor.Black;
 
-                rowItem[1].BorderColorLeft = Color.BLACK;
-                rowItem[4].BorderColorRight = Color.BLACK;
+                rowItem[1].BorderColorLeft = BaseColor.Black;
+                rowItem[4].BorderColorRight = BaseColor.Black;
 
-                rowItem[5].BorderColorLeft = Color.BLACK;
-                rowItem[11].BorderColorRight = Color.BLACK;
+                rowItem[5].BorderColorLeft = BaseColor.Black;
+                rowItem[11].BorderColorRight = BaseColor.Black;
 
-                rowItem[12].BorderColorLeft = Color.BLACK;
-                rowItem[17].BorderColorRight = Color.BLACK;
+                rowItem[12].BorderColorLeft = BaseColor.Black;
+                rowItem[17].BorderColorRight = BaseColor.Black;
 
-                rowItem[18].BorderColorLeft = Color.BLACK;
-                rowItem[22].BorderColorRight = Color.BLACK;
+                rowItem[18].BorderColorLeft = BaseColor.Black;
+                rowItem[22].BorderColorRight = BaseColor.Black;
 
-                rowItem[23].BorderColorLeft = Color.BLACK;
-                rowItem[27].BorderColorRight = Color.BLACK;
+                rowItem[23].BorderColorLeft = BaseColor.Black;
+                rowItem[27].BorderColorRight = BaseColor.Black;
 
-                rowItem[28].BorderColorLeft = Color.BLACK;
-                rowItem[35].BorderColorRight = Color.BLACK;
+                rowItem[28].BorderColorLeft = BaseColor.Black;
+                rowItem[35].BorderColorRight = BaseColor.Black;
 
-                rowItem[36].BorderColorLeft = Color.BLACK;
-                rowItem[43].BorderColorRight = Color.BLACK;
+                rowItem[36].BorderColorLeft = BaseColor.Black;
+                rowItem[43].BorderColorRight = BaseColor.Black;
 
-                rowItem[44].BorderColorLeft = Color.BLACK;
-                rowItem[50].BorderColorRight = Color.BLACK;
+                rowItem[44].BorderColorLeft = BaseColor.Black;
+                rowItem[50].BorderColorRight = BaseColor.Black;
             }
         }
 
@@ -528,7 +528,7 @@ namespace WeldeTia.PDF
                 {
                     for (int i = 0; i < rowItem.Length; i++)
                     {
-                        rowItem[i].BorderColorTop = Color.BLACK;
+                        rowItem[i].BorderColorTop = BaseColor.Black;
                         rowItem[i].BorderWidthTop = 1;
                     }
                 }
@@ -536,7 +536,7 @@ namespace WeldeTia.PDF
                 {
                     for (int i = 0; i < rowItem.Length; i++)
                     {
-                        rowItem[i].BorderColorBottom = Color.BLACK;
+                        rowItem[i].BorderColorBottom = BaseColor.Black;
                         rowItem[i].BorderWidthBottom = 1;
                     }
                 }
@@ -546,26 +546,26 @@ namespace WeldeTia.PDF
                     rowItem[0].BorderWidthLeft = 1;
                     rowItem[40].BorderWidthRight = 1;
                 }
-                rowItem[0].BorderColorLeft = Color.BLACK;
-                rowItem[0].BorderColorRight = Color.BLACK;
+                rowItem[0].BorderColorLeft = BaseColor.Black;
+                rowItem[0].BorderColorRight = BaseColor.Black;
 
-                rowItem[1].BorderColorLeft = Color.BLACK;
-                rowItem[4].BorderColorRight = Color.BLACK;
+                rowItem[1].BorderColorLeft = BaseColor.Black;
+                rowItem[4].BorderColorRight = BaseColor.Black;
 
-                rowItem[5].BorderColorLeft = Color.BLACK;
-                rowItem[11].BorderColorRight = Color.BLACK;
+                rowItem[5].BorderColorLeft = BaseColor.Black;
+                rowItem[11].BorderColorRight = BaseColor.Black;
 
-                rowItem[12].BorderColorLeft = Color.BLACK;
-                rowItem[18].BorderColorRight = Color.BLACK;
+                rowItem[12].BorderColorLeft = BaseColor.Black;
+                rowItem[18].BorderColorRight = BaseColor.Black;
 
-                rowItem[19].BorderColorLeft = Color.BLACK;
-                rowItem[25].BorderColorRight = Color.BLACK;
+                rowItem[19].BorderColorLeft = BaseColor.Black;
+                rowItem[25].BorderColorRight = BaseColor.Black;
 
-                rowItem[26].BorderColorLeft = Color.BLACK;
-                rowItem[32].BorderColorRight = Color.BLACK;
+                rowItem[26].BorderColorLeft = BaseColor.Black;
+                rowItem[32].BorderColorRight = BaseColor.Black;
 
-                rowItem[33].BorderColorLeft = Color.BLACK;
-                rowItem[40].BorderColorRight = Color.BLACK;
+                rowItem[33].BorderColorLeft = BaseColor.Black;
+                rowItem[40].BorderColorRight = BaseColor.Black;
             }
         }
 

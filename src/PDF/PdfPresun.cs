@@ -238,7 +238,7 @@ namespace WeldeTia.PDF
                 var font = new Font(headerFont.BaseFont, 8);
 
                 PdfPCell[] cellsRow1 = new PdfPCell[19];
-                cellsRow1.ForEach(x => x = new PdfPCell { Border = 0 });
+                cellsRow1.ForEach<PdfPCell>(x => x = new PdfPCell { Border = 0 });
                 cellsRow1[0] = new PdfPCell(new Phrase("Riadok", font))
                 {
                     Rowspan = 3,
@@ -277,7 +277,7 @@ namespace WeldeTia.PDF
                 pdfTableRecords.Rows.Add(new PdfPRow(cellsRow1));
 
                 PdfPCell[] cellsRow2 = new PdfPCell[19];
-                cellsRow2.ForEach(x => x = new PdfPCell { Border = 0 });
+                cellsRow2.ForEach<PdfPCell>(x => x = new PdfPCell { Border = 0 });
                 cellsRow2[14] = new PdfPCell
                 {
                     Phrase = new Phrase("Druh", font),
@@ -306,7 +306,7 @@ namespace WeldeTia.PDF
                 pdfTableRecords.Rows.Add(new PdfPRow(cellsRow2));
 
                 PdfPCell[] cellsRow3 = new PdfPCell[19];
-                cellsRow3.ForEach(x => x = new PdfPCell { Border = 0 });
+                cellsRow3.ForEach<PdfPCell>(x => x = new PdfPCell { Border = 0 });
                 cellsRow3[1] = new PdfPCell
                 {
                     Phrase = new Phrase("deň", font),
@@ -331,7 +331,7 @@ namespace WeldeTia.PDF
                 pdfTableRecords.Rows.Add(new PdfPRow(cellsRow3));
 
                 PdfPCell[] cellsRow4 = new PdfPCell[19];
-                cellsRow4.ForEach(x => x = new PdfPCell { Border = 0 });
+                cellsRow4.ForEach<PdfPCell>(x => x = new PdfPCell { Border = 0 });
                 cellsRow4[0] = new PdfPCell
                 {
                     Phrase = new Phrase("A", font),
@@ -447,12 +447,12 @@ namespace WeldeTia.PDF
         private PdfPCell[] GetRowCells()
         {
             PdfPCell[] recordRowCells = new PdfPCell[19];
-            recordRowCells.ForEach(x => x = new PdfPCell
+            recordRowCells.ForEach<PdfPCell>(x => x = new PdfPCell
             {
                 Phrase = new Phrase(" "),
                 HorizontalAlignment = Element.ALIGN_CENTER,
                 VerticalAlignment = Element.ALIGN_MIDDLE,
-                BorderColor = iTextSharp.text.Color.GRAY,
+                BorderColor = BaseColor.Gray,
                 UseVariableBorders = true
             });
 
@@ -492,7 +492,7 @@ namespace WeldeTia.PDF
                 {
                     for (int j = 0; j < cells.Length; j++)
                     {
-                        cells[j].BorderColorTop = iTextSharp.text.Color.BLACK;
+                        cells[j].BorderColorTop = BaseColor.Black;
                         cells[j].BorderWidthTop = 1;
                     }
                 }
@@ -500,7 +500,7 @@ namespace WeldeTia.PDF
                 {
                     for (int j = 0; j < cells.Length; j++)
                     {
-                        cells[j].BorderColorBottom = iTextSharp.text.Color.BLACK;
+                        cells[j].BorderColorBottom = BaseColor.Black;
                         cells[j].BorderWidthBottom = 1;
                     }
                 }
@@ -511,21 +511,21 @@ namespace WeldeTia.PDF
                     cells[18].BorderWidthRight = 1;
                 }
 
-                cells[0].BorderColorLeft = iTextSharp.text.Color.BLACK;
-                cells[0].BorderColorRight = iTextSharp.text.Color.BLACK;
+                cells[0].BorderColorLeft = BaseColor.Black;
+                cells[0].BorderColorRight = BaseColor.Black;
 
-                cells[1].BorderColorLeft = iTextSharp.text.Color.BLACK;
-                cells[6].BorderColorRight = iTextSharp.text.Color.BLACK;
+                cells[1].BorderColorLeft = BaseColor.Black;
+                cells[6].BorderColorRight = BaseColor.Black;
 
-                cells[7].BorderColorLeft = iTextSharp.text.Color.BLACK;
-                cells[13].BorderColorRight = iTextSharp.text.Color.BLACK;
+                cells[7].BorderColorLeft = BaseColor.Black;
+                cells[13].BorderColorRight = BaseColor.Black;
 
-                cells[14].BorderColorLeft = iTextSharp.text.Color.BLACK;
-                cells[17].BorderColorRight = iTextSharp.text.Color.BLACK;
+                cells[14].BorderColorLeft = BaseColor.Black;
+                cells[17].BorderColorRight = BaseColor.Black;
 
 
-                cells[18].BorderColorLeft = iTextSharp.text.Color.BLACK;
-                cells[18].BorderColorRight = iTextSharp.text.Color.BLACK;
+                cells[18].BorderColorLeft = BaseColor.Black;
+                cells[18].BorderColorRight = BaseColor.Black;
 
             }
         }

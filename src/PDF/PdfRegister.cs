@@ -116,14 +116,14 @@ namespace WeldeTia.PDF
             Font fontForRegistrationNumberCell = new Font(BaseFont.CreateFont(BaseFont.HELVETICA_BOLD, BaseFont.CP1250, false), 14);       // Timesbold nemá latin-2, preto Helvetica bold
 
             pdfWriter.DirectContent.SetFontAndSize(BaseFont.CreateFont(BaseFont.TIMES_BOLD, BaseFont.CP1250, false), 14);
-            pdfWriter.DirectContent.SetColorStroke(Color.BLUE);
+            pdfWriter.DirectContent.SetColorStroke(BaseColor.Blue);
 
             // On landscape A4 (842 x 595 pt), Rotate().Width / 2 = 421 is the horizontal centre
             // and A4.Width / 2 = 297.5 is the vertical middle.
             pdfWriter.DirectContent.ShowTextAligned(Element.ALIGN_CENTER, ministerstvoNazov, PageSize.A4.Rotate().Width / 2, PageSize.A4.Width / 2, 0);
 
             pdfWriter.DirectContent.SetFontAndSize(bfTitle, 18);
-            pdfWriter.DirectContent.SetColorStroke(Color.BLACK);
+            pdfWriter.DirectContent.SetColorStroke(BaseColor.Black);
             // A4.Width / 4 = 148.75 puts the title in the lower quarter of the landscape cover
             // page.
             pdfWriter.DirectContent.ShowTextAligned(Element.ALIGN_CENTER, farma.IsLiahen() ? titleLiahne : titleChov, PageSize.A4.Rotate().Width / 2, PageSize.A4.Width / 4, 0);
@@ -235,7 +235,7 @@ namespace WeldeTia.PDF
                 //            | Druh          | Kategória    | Charakter    |
                 // Číslo riadku    | a kategória * |               |          |
                 PdfPCell[] row = new PdfPCell[13];
-                row.ForEach(x => x = new PdfPCell() { Border = PdfPCell.NO_BORDER });
+                row.ForEach<PdfPCell>(x => x = new PdfPCell() { Border = PdfPCell.NO_BORDER });
                 row[0] = new PdfPCell(new Phrase("Číslo riadku", headerFont)) { Rowspan = 2, Rotation = 90, HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE };
                 // Colspan 3 covers columns 1 to 3, so indexes 2 and 3 are not assigned in this
                 // row. The second header row fills them with Druh, Kategória and Charakter.
@@ -254,7 +254,7 @@ namespace WeldeTia.PDF
                 //            |         | Druh | Kategória | Charakter |
                 // Číslo riadku    |         |          |       |          |
                 row = new PdfPCell[13];
-                row.ForEach(x => x = new PdfPCell() { Border = PdfPCell.NO_BORDER });               // Set all cells in row to no border,
+                row.ForEach<PdfPCell>(x => x = new PdfPCell() { Border = PdfPCell.NO_BORDER });               // Set all cells in row to no border,
                 row[1] = new PdfPCell() { Phrase = new Phrase("Druh", headerFont), Rotation = 90, HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE };
                 row[2] = new PdfPCell() { Phrase = new Phrase("Kategória", headerFont), Rotation = 90, HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE };
                 row[3] = new PdfPCell() { Phrase = new Phrase("Charakter\nchovu", headerFont), Rotation = 90, HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE };
@@ -347,7 +347,7 @@ namespace WeldeTia.PDF
                 //            | Druh          | Kategória     | Charakter       
                 // Číslo riadku    | a kategória * |               |              
                 PdfPCell [] row = new PdfPCell[16];
-                row.ForEach(x => x = new PdfPCell() { Border = PdfPCell.NO_BORDER });               // Nastavi vsetky neinicializovane bunky na No Border aby to fungovalo
+                row.ForEach<PdfPCell>(x => x = new PdfPCell() { Border = PdfPCell.NO_BORDER });               // Nastavi vsetky neinicializovane bunky na No Border aby to fungovalo
                 row[0] = new PdfPCell(new Phrase("Číslo riadku", headerFont)) { Rowspan = 4, Rotation = 90, HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE };
                 row[1] = new PdfPCell(new Phrase("Druh a kategória * ", headerFont)) { Colspan = 3, HorizontalAlignment = Element.ALIGN_CENTER, FixedHeight = 15 };
                 row[4] = new PdfPCell(new Phrase("Dátum zmeny", headerFont)) { Rowspan = 4, HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE };
@@ -359,14 +359,14 @@ namespace WeldeTia.PDF
                 //            |         | Druh | Kategória | Charakter
                 // Číslo riadku |         |      |           |           
                 row = new PdfPCell[16];
-                row.ForEach(x => x = new PdfPCell() { Border = PdfPCell.NO_BORDER });               // Nastavi vsetky neinicializovane bunky na No Border aby to fungovalo
+                row.ForEach<PdfPCell>(x => x = new PdfPCell() { Border = PdfPCell.NO_BORDER });               // Nastavi vsetky neinicializovane bunky na No Border aby to fungovalo
                 row[1] = new PdfPCell() { Phrase = new Phrase("Druh", headerFont), Rowspan = 3, Rotation = 90, HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE };
                 row[2] = new PdfPCell() { Phrase = new Phrase("Kategória", headerFont), Rowspan = 3, Rotation = 90, HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE };
                 row[3] = new PdfPCell() { Phrase = new Phrase("Charakter\nchovu", headerFont), Rowspan = 3, Rotation = 90, HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE };
                 mainTable.Rows.Add(new PdfPRow(row));
              
                 row = new PdfPCell[16];
-                row.ForEach(x => x = new PdfPCell() { Border = PdfPCell.NO_BORDER });               // Nastavi vsetky neinicializovane bunky na No Border aby to fungovalo
+                row.ForEach<PdfPCell>(x => x = new PdfPCell() { Border = PdfPCell.NO_BORDER });               // Nastavi vsetky neinicializovane bunky na No Border aby to fungovalo
                 row[6] = new PdfPCell() { Phrase = new Phrase("Úhyn",  headerFont), Rowspan = 2, HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE };
                 row[7] = new PdfPCell() { Phrase = new Phrase("Strata (utratenie)",  headerFont), Rowspan = 2, HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE };
                 row[8] = new PdfPCell() { Phrase = new Phrase("Drobný predaj", headerFont), Rowspan = 2, HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE };
@@ -381,7 +381,7 @@ namespace WeldeTia.PDF
                 //            |         |    |    |        |    |    |        |     |     |     |      |      |       |      |       | 
                 // Číslo riadku |         |Druh|Kat.| Char.  |dat.|Poč.| Úhyn  | Str |.pred|Vývoz|Dovoz |Prísun|Odsun  | Reg. | Kód   | konč.|
                 row = new PdfPCell[16];
-                row.ForEach(x => x = new PdfPCell() { Border = PdfPCell.NO_BORDER });               // Nastavi vsetky neinicializovane bunky na No Border aby to fungovalo                           
+                row.ForEach<PdfPCell>(x => x = new PdfPCell() { Border = PdfPCell.NO_BORDER });               // Nastavi vsetky neinicializovane bunky na No Border aby to fungovalo                           
                 row[11] = new PdfPCell() { Phrase = new Phrase("Prísun", headerFont), HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE, FixedHeight = 15 };
                 row[12] = new PdfPCell() { Phrase = new Phrase("Odsun", headerFont), HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE, FixedHeight = 15 };
                 mainTable.Rows.Add(new PdfPRow(row));
@@ -454,7 +454,7 @@ namespace WeldeTia.PDF
             PdfPCell[] recordRowCells = new PdfPCell[isLiahen ? 13 : 16];
             // A fixed height of 20 pt for every data row gives 20 rows x 20 pt = 400 pt of table
             // body per page.
-            recordRowCells.ForEach(x => x = new PdfPCell() { HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE, FixedHeight = (float)20, UseVariableBorders = true });
+            recordRowCells.ForEach<PdfPCell>(x => x = new PdfPCell() { HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE, FixedHeight = (float)20, UseVariableBorders = true });
             AddRiadok(rowCounter, ref recordRowCells);
 
             return recordRowCells;

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using WeldeTia.db;
 using WeldeTia.Interfaces;
+using WeldeTia.Utils;
 
 namespace WeldeTia.ViewModels
 {
