@@ -1265,8 +1265,8 @@ namespace WeldeTia
                                                             && x.Register.Druh == (int)viewModel.Druh
                                                             && x.Register.Kategoria == (char)viewModel.Kategoria
                                                             && x.Register.Charakter == viewModel.Charakter.ToString()
-                                                            && x.Register.Dodavatel_Odberatel == viewModel.RegCisloDO
-                                                            && x.Register.KodKrajiny == viewModel.KodKrajiny);
+                                                            && ((viewModel.RegCisloDO == null) ? x.Register.Dodavatel_Odberatel == null : x.Register.Dodavatel_Odberatel == viewModel.RegCisloDO)
+                                                            && ((viewModel.KodKrajiny == null) ? x.Register.KodKrajiny == null : x.Register.KodKrajiny == viewModel.KodKrajiny));
             var previousDaySummary = record.GetDaySummary();
             var newDaySummary = viewModel.GetDaySummary();
 

@@ -6,6 +6,7 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using WeldeTia.ViewModels;
 using static WeldeTia.FarmaNode;
 
 namespace WeldeTia.CustomUserControls
@@ -42,7 +43,43 @@ namespace WeldeTia.CustomUserControls
             {
                 var newYearNode = e.NewValue as YearNode;
                 this.Year = newYearNode.Year.Value;
-                this.CreatedMonths = new ObservableCollection<KeyValuePair<int, string>>(newYearNode.GetCreatedHlasenia());
+                this.LoadMonths(newYearNode);
+            }
+        }
+
+        /// <summary>
+        /// Blank reports are offered for the current year only, the one year GetCreatedHlasenia
+        /// gives candidates for; other years get no candidates.
+        /// </summary>
+        private void LoadMonths(YearNode yearNode)
+        {
+            List<KeyValuePair<int, string>> candidates = null;
+            this.CreatedMonths = new ObservableCollection<KeyValuePair<int, string>>(this.Year == DateTime.Today.Year ? yearNode.GetCreatedHlasenia(out candidates) : yearNode.GetCreatedHlasenia());
+            this.CandidateMonths = candidates == null ? null : new ObservableCollection<KeyValuePair<int, string>>(candidates);
+        }
+
+        /// <summary>
+        /// Stores the blank report of the clicked candidate month, adds the month to the tree and
+        /// reloads both lists. The panel must sit inside a MainWindow whose SelectedFarm is this
+        /// year's farm.
+        /// </summary>
+        private void CandidateClicked(object sender, RoutedEventArgs e)
+        {
+            var yearNode = this.DataContext as YearNode;
+            var candidate = (KeyValuePair<int, string>)(sender as Button).DataContext;
+            if (MessageBox.Show($"Naozaj chcete vytvoriť prázdne hlásenie za mesiac {candidate.Value}?", "Prázdne hlásenie", MessageBoxButton.YesNo, MessageBoxImage.Question) != MessageBoxResult.Yes)
+                return;
+
+            try
+            {
+                new HlasenieViewModel(yearNode.Farma, this.Year, candidate.Key, true).InsertBlankHlasenie();
+                (Window.GetWindow(this) as MainWindow).AddBlankHlasenie(this.Year, candidate.Key);
+                this.LoadMonths(yearNode);
+            }
+            catch (Exception ex)
+            {
+                Log.Exception(ex);
+                MessageBox.Show("Prázdne hlásenie sa nepodarilo vytvoriť", "Prázdne hlásenie", MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
 

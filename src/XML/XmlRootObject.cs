@@ -82,6 +82,7 @@ namespace WeldeTia.XML
                     xmlRecord.Strana = currentRiadok == 1 ? ++currentStrana : currentStrana;
 
                     Riadky.Add(xmlRecord);
+                    if (recordVm == null) break;
 
                     // pairing presun row is the same odd code as in HlasenieViewModel.CreateHlasenieLiahenRecordViewModels()
                     // IEModels may have less rows than presunRows so we need to start with presunRows in joining

@@ -4,7 +4,8 @@ talk to unchanged. Each statement runs on SQLite after rewriting the few T-SQL f
 emits. The database is the SQLite file at the client's AttachDbFilename path; a new file gets the
 tables of schema.sqlite.sql. BACKUP / RESTORE DATABASE copy that file.
 
-Usage: python3 sqlserver.py <port>   (listens on 127.0.0.1, prints "ready" once listening)
+Usage: python3 sqlserver.py <port>   (listens on 127.0.0.1; once listening prints "ready <port>", so
+port 0 lets the system choose one)
 """
 import datetime, os, re, socketserver, sqlite3, struct, sys, threading
 
@@ -98,6 +99,7 @@ DECL = {'BIGINT': 'bigint', 'INTEGER': 'bigint', 'INT': 'int', 'SMALLINT': 'smal
         'BIT': 'bit', 'DATE': 'datetime', 'DATETIME': 'datetime', 'DATETIME2': 'datetime', 'SMALLDATETIME': 'datetime',
         'FLOAT': 'float', 'REAL': 'float', 'CHAR': 'nvarchar', 'NCHAR': 'nvarchar', 'VARCHAR': 'nvarchar',
         'NVARCHAR': 'nvarchar', 'TEXT': 'nvarchar', 'NTEXT': 'nvarchar'}
+SCHEMA_TYPES = {}  # column name -> result type, from the schema's tables
 NULLS = {'bigint': b'\x00', 'int': b'\x00', 'smallint': b'\x00', 'tinyint': b'\x00', 'bit': b'\x00',
          'datetime': b'\x00', 'float': b'\x00', 'nvarchar': b'\xFF\xFF'}
 
@@ -193,6 +195,7 @@ def rewrite(sql):
     s = re.sub(r'\[dbo\]\.|\bdbo\.', '', s, flags=re.I)
     s = re.sub(r'\bSCOPE_IDENTITY\s*\(\s*\)|@@IDENTITY', 'last_insert_rowid()', s, flags=re.I)
     s = re.sub(r'@@ROWCOUNT', 'changes()', s, flags=re.I)
+    s = re.sub(r'\bCOUNT_BIG\s*\(', 'COUNT(', s, flags=re.I)
     s = re.sub(r'\bGETDATE\s*\(\s*\)', "strftime('%Y-%m-%d %H:%M:%f', 'now', 'localtime')", s, flags=re.I)
     s = calls(s, 'DATEPART', datepart)
     s = calls(s, 'DATEADD', dateadd)
@@ -230,7 +233,7 @@ SPLIT = re.compile(r'\b(SELECT|INSERT|UPDATE|DELETE|BACKUP|RESTORE|USE|SET|DECLA
 def statements(sql):
     """Splits a batch into statements; LINQ to SQL separates them by line breaks, not semicolons."""
     s, lits = protect(sql)
-    out, start, depth, prev = [], 0, 0, ''
+    out, start, depth = [], 0, 0
     for m in SPLIT.finditer(s):
         tok = m.group(0).upper()
         if tok == '(':
@@ -271,8 +274,6 @@ def item_type(expr, sql, depth=0):
             if a and a.group(1) == m.group(1) and it.strip() != expr.strip():
                 return item_type(it, sql, depth + 1)
     return SCHEMA_TYPES.get(m.group(1).upper())
-
-SCHEMA_TYPES = {}
 
 def select_items(sql):
     """Top-level select-list expressions of a SELECT statement."""
@@ -337,9 +338,9 @@ def open_db(path):
             with open(SCHEMA, encoding='utf-8') as f:
                 db.executescript(f.read())
         if not SCHEMA_TYPES:
-            for (t,) in db.execute("SELECT name FROM sqlite_master WHERE type = 'table'").fetchall():
-                for c in db.execute('PRAGMA table_info([%s])' % t).fetchall():
-                    SCHEMA_TYPES.setdefault(c[1].upper(), DECL.get(re.split(r'[\s(]', c[2].upper())[0]))
+            for n, t in db.execute("SELECT c.name || '', c.type || '' FROM sqlite_master AS m, pragma_table_info(m.name) AS c"
+                                   " WHERE m.type = 'table'").fetchall():
+                SCHEMA_TYPES.setdefault(n.upper(), DECL.get(re.split(r'[\s(]', t.upper())[0]))
     db.execute('PRAGMA foreign_keys = ON')
     db.create_function('like', 2, like, deterministic=True)
     db.create_function('like', 3, like, deterministic=True)
@@ -347,6 +348,8 @@ def open_db(path):
 
 def copy_db(src, dst):
     """Copies one database file onto another through SQLite, so open connections see the copy."""
+    if not os.path.isfile(src):
+        raise OSError("Cannot open backup device '%s'." % src)
     s, d = sqlite3.connect(src, timeout=30), sqlite3.connect(dst, timeout=30)
     try:
         if not s.execute("SELECT count(*) FROM sqlite_master").fetchone()[0]:
@@ -392,11 +395,14 @@ class Handler(socketserver.BaseRequestHandler):
                     typ, status = typ or t, status | st
                     if st & 1:
                         break
-                if status & 0x08 and self.db and self.db.in_transaction and not self.tx:
-                    self.db.execute('ROLLBACK')
-                fn = {0x12: self.prelogin, 0x10: self.login, 0x01: self.batch, 0x03: self.rpc, 0x0E: self.tm,
-                      0x06: lambda d: done(0x20)}.get(typ)
-                self.send(fn(data) if fn else message(0xAA, 50000, 'Unsupported packet type %d' % typ, 1, 16) + done(ERROR))
+                try:
+                    if status & 0x08 and self.db.in_transaction and not self.tx:
+                        self.db.execute('ROLLBACK')  # a pooled connection handed out again
+                    reply = {0x12: self.prelogin, 0x10: self.login, 0x01: self.batch, 0x03: self.rpc, 0x0E: self.tm,
+                             0x06: lambda d: done(0x20)}[typ](data)
+                except Exception as e:
+                    reply = message(0xAA, 50000, 'Unsupported request %r' % e if isinstance(e, KeyError) else str(e), 1, 16) + done(ERROR)
+                self.send(reply)
         except (EOFError, ConnectionError):
             pass
         finally:
@@ -516,7 +522,7 @@ class Handler(socketserver.BaseRequestHandler):
             more = MORE if i < len(stmts) - 1 or tok == 0xFF else 0
             try:
                 out += self.execute(st, args, tok, more)
-            except (sqlite3.Error, ValueError, KeyError, OSError) as e:
+            except Exception as e:
                 num = 2627 if 'UNIQUE' in str(e) else 547 if 'FOREIGN KEY' in str(e) else 50000
                 return out + message(0xAA, num, str(e), 1, 16) + done(ERROR | (MORE if tok == 0xFF else 0), 0, 0, tok)
         return out or done(MORE if tok == 0xFF else 0, 0, 0, tok)
@@ -554,5 +560,5 @@ class Server(socketserver.ThreadingTCPServer):
 
 if __name__ == '__main__':
     with Server(('127.0.0.1', int(sys.argv[1])), Handler) as server:
-        print('ready', flush=True)
+        print('ready', server.server_address[1], flush=True)
         server.serve_forever()
