@@ -1559,6 +1559,8 @@ namespace WeldeTia
             this.db.Connection.ChangeDatabase("master");
             restoreSource.SqlRestore(new Server(new ServerConnection(this.db.Connection as SqlConnection)));
             this.db.Connection.ChangeDatabase(DatabaseName);
+            // The old context still tracks rows and keys that the restored database no longer has.
+            this.db = new WeldeTia.db.WeldeTiaDbDataContext();
 
             return true;
         }

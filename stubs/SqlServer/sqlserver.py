@@ -14,13 +14,11 @@ SCHEMA = os.path.join(os.path.dirname(os.path.abspath(__file__)), 'schema.sqlite
 EPOCH = datetime.datetime(1900, 1, 1)
 INIT_LOCK = threading.Lock()
 TX_IDS = iter(range(1, 1 << 62))
+MORE, ERROR, COUNT = 0x01, 0x02, 0x10
 
 # ---- tokens ---------------------------------------------------------------------------------
 def bvar(s):
     return bytes([len(s)]) + s.encode('utf-16-le')
-
-def usvar(s):
-    return struct.pack('<H', len(s)) + s.encode('utf-16-le')
 
 def token(t, body):
     return bytes([t]) + struct.pack('<H', len(body)) + body
@@ -31,55 +29,43 @@ def envchange(typ, new, old):
     return token(0xE3, bytes([typ, len(new)]) + new + bytes([len(old)]) + old)
 
 def message(tok, number, msg, state=1, cls=0):
-    return token(tok, struct.pack('<iBB', number, state, cls) + usvar(msg) + bvar('SQLSTUB') + bvar('') + struct.pack('<i', 1))
+    """INFO (0xAB) or ERROR (0xAA) token."""
+    return token(tok, struct.pack('<iBBH', number, state, cls, len(msg)) + msg.encode('utf-16-le')
+                 + bvar('SQLSTUB') + bvar('') + struct.pack('<i', 1))
 
 def done(status=0, curcmd=0, rows=0, tok=0xFD):
     return bytes([tok]) + struct.pack('<HHQ', status, curcmd, rows)
 
-MORE, ERROR, COUNT = 0x01, 0x02, 0x10
+def error(e, tok=0xFD, status=0):
+    num = 2627 if 'UNIQUE' in str(e) else 547 if 'FOREIGN KEY' in str(e) else 50000
+    return message(0xAA, num, str(e), 1, 16) + done(ERROR | status, 0, 0, tok)
 
 # ---- values ---------------------------------------------------------------------------------
 def dt_text(dt):
-    """Dates and times are kept in SQLite as this one text form, so they compare as text."""
+    """Dates are kept in SQLite as this one text form, so that they compare as text."""
     return dt.strftime('%Y-%m-%d %H:%M:%S.') + '%03d' % (dt.microsecond // 1000)
 
-def parse_dt(s):
-    return datetime.datetime.fromisoformat(s.strip().replace('T', ' '))
-
-def decode_param(t, scale, raw):
-    """Parameter value from its TDS type as it is bound for SQLite."""
+def decode_param(t, raw):
+    """Parameter value, from its TDS type, as it is bound for SQLite."""
     if raw is None:
         return None
     if t in (0xE7, 0xEF, 0x63):
         return raw.decode('utf-16-le')
-    if t in (0xA7, 0xAF, 0x23):
+    if t in (0xA7, 0xAF):
         return raw.decode('cp1252', 'replace')
-    if t in (0x30, 0x34, 0x38, 0x7F, 0x26, 0x32, 0x68):
-        return int.from_bytes(raw, 'little', signed=t != 0x30 and len(raw) > 1)
-    if t in (0x3D, 0x6F, 0x3A):
-        if len(raw) == 4:
-            days, mins = struct.unpack('<HH', raw)
-            return dt_text(EPOCH + datetime.timedelta(days=days, minutes=mins))
+    if t in (0x26, 0x68):
+        return int.from_bytes(raw, 'little', signed=len(raw) > 1)
+    if t == 0x6F:
         days, ticks = struct.unpack('<iI', raw)
         return dt_text(EPOCH + datetime.timedelta(days=days, microseconds=round(ticks * 1e6 / 300)))
     if t == 0x28:
         return dt_text(datetime.datetime(1, 1, 1) + datetime.timedelta(days=int.from_bytes(raw, 'little')))
-    if t == 0x2A:
-        n = len(raw) - 3
-        return dt_text(datetime.datetime(1, 1, 1) + datetime.timedelta(days=int.from_bytes(raw[n:], 'little'),
-                       microseconds=int.from_bytes(raw[:n], 'little') * 10 ** (6 - scale)))
-    if t in (0x3B, 0x3E, 0x6D):
+    if t == 0x6D:
         return struct.unpack('<f' if len(raw) == 4 else '<d', raw)[0]
-    if t in (0x6A, 0x6C, 0x37, 0x3F):
-        return (1 if raw[0] else -1) * int.from_bytes(raw[1:], 'little') / 10 ** scale
-    return raw
-
-# Result column types: TYPEINFO in COLMETADATA and the value encoder of a ROW.
-def int_col(n):
-    return bytes([0x26, n]), lambda v: bytes([n]) + int(v).to_bytes(n, 'little', signed=True)
+    raise ValueError('Unsupported parameter type 0x%02X' % t)
 
 def dt_value(v):
-    dt = parse_dt(v)
+    dt = datetime.datetime.fromisoformat(v)
     day = datetime.datetime(dt.year, dt.month, dt.day)
     return b'\x08' + struct.pack('<iI', (day - EPOCH).days, round((dt - day).total_seconds() * 300))
 
@@ -87,21 +73,20 @@ def str_value(v):
     b = str(v).encode('utf-16-le')
     return struct.pack('<H', len(b)) + b
 
+# Result types: TYPE_INFO in COLMETADATA, the encoder of a value in a ROW, and NULL.
 TYPES = {
-    'bigint': int_col(8), 'int': int_col(4), 'smallint': int_col(2), 'tinyint': int_col(1),
-    'bit': (b'\x68\x01', lambda v: b'\x01' + bytes([1 if int(v) else 0])),
-    'datetime': (b'\x6F\x08', dt_value),
-    'float': (b'\x6D\x08', lambda v: b'\x08' + struct.pack('<d', float(v))),
-    'nvarchar': (b'\xE7\x40\x1F' + COLLATION, str_value),
+    'bigint': (b'\x26\x08', lambda v: b'\x08' + int(v).to_bytes(8, 'little', signed=True), b'\x00'),
+    'int': (b'\x26\x04', lambda v: b'\x04' + int(v).to_bytes(4, 'little', signed=True), b'\x00'),
+    'bit': (b'\x68\x01', lambda v: b'\x01' + bytes([1 if int(v) else 0]), b'\x00'),
+    'datetime': (b'\x6F\x08', dt_value, b'\x00'),
+    'float': (b'\x6D\x08', lambda v: b'\x08' + struct.pack('<d', float(v)), b'\x00'),
+    'nvarchar': (b'\xE7\x40\x1F' + COLLATION, str_value, b'\xFF\xFF'),
 }
-# SQLite declared type (first word) -> result type. INTEGER is only the identity key, a BigInt.
-DECL = {'BIGINT': 'bigint', 'INTEGER': 'bigint', 'INT': 'int', 'SMALLINT': 'smallint', 'TINYINT': 'tinyint',
-        'BIT': 'bit', 'DATE': 'datetime', 'DATETIME': 'datetime', 'DATETIME2': 'datetime', 'SMALLDATETIME': 'datetime',
-        'FLOAT': 'float', 'REAL': 'float', 'CHAR': 'nvarchar', 'NCHAR': 'nvarchar', 'VARCHAR': 'nvarchar',
-        'NVARCHAR': 'nvarchar', 'TEXT': 'nvarchar', 'NTEXT': 'nvarchar'}
-SCHEMA_TYPES = {}  # column name -> result type, from the schema's tables
-NULLS = {'bigint': b'\x00', 'int': b'\x00', 'smallint': b'\x00', 'tinyint': b'\x00', 'bit': b'\x00',
-         'datetime': b'\x00', 'float': b'\x00', 'nvarchar': b'\xFF\xFF'}
+# Declared type (first word) -> result type. INTEGER is only the identity key, a BigInt.
+DECL = {'BIGINT': 'bigint', 'INTEGER': 'bigint', 'INT': 'int', 'BIT': 'bit', 'DATE': 'datetime',
+        'DATETIME': 'datetime', 'FLOAT': 'float', 'CHAR': 'nvarchar', 'NCHAR': 'nvarchar',
+        'VARCHAR': 'nvarchar', 'NVARCHAR': 'nvarchar'}
+SCHEMA_TYPES = {}  # column name -> result type, over all tables of the schema
 
 class Typed:
     """A value read from a table column, tagged with the column's declared type."""
@@ -114,18 +99,19 @@ for _decl, _type in DECL.items():
     sqlite3.register_converter(_decl, lambda b, t=_type: Typed(t, b.decode()))
 
 # ---- T-SQL -> SQLite ----------------------------------------------------------------------------
-STRING = re.compile(r"N?'((?:[^']|'')*)'")
-
 def protect(sql):
     """Swaps string literals for \\x01n\\x01 marks so rewrites leave them alone; N'' loses its N."""
     lits = []
     def keep(m):
         lits.append("'" + m.group(1) + "'")
         return '\x01%d\x01' % (len(lits) - 1)
-    return STRING.sub(keep, sql), lits
+    return re.sub(r"(?:\bN)?'((?:[^']|'')*)'", keep, sql), lits
 
 def restore(sql, lits):
     return re.sub('\x01(\\d+)\x01', lambda m: lits[int(m.group(1))], sql)
+
+def literal(mark, lits):
+    return restore(mark, lits)[1:-1].replace("''", "'")
 
 def calls(s, name, fn):
     """Replaces every call name(args) by fn(args), inner calls first."""
@@ -139,11 +125,8 @@ def calls(s, name, fn):
         depth, args = 1, []
         while depth:
             c = s[i]
-            if c == '(':
-                depth += 1
-            elif c == ')':
-                depth -= 1
-            elif c == ',' and depth == 1:
+            depth += {'(': 1, ')': -1}.get(c, 0)
+            if c == ',' and depth == 1:
                 args.append(s[start:i])
                 start = i + 1
             i += 1
@@ -151,29 +134,13 @@ def calls(s, name, fn):
         out += s[pos:m.start()] + fn([calls(a, name, fn).strip() for a in args])
         pos = i
 
-PARTS = {'YEAR': '%Y', 'YY': '%Y', 'MONTH': '%m', 'MM': '%m', 'DAY': '%d', 'DD': '%d', 'HOUR': '%H',
-         'MINUTE': '%M', 'SECOND': '%S', 'DAYOFYEAR': '%j'}
-ADD_UNITS = {'YEAR': 'years', 'MONTH': 'months', 'DAY': 'days', 'HOUR': 'hours', 'MINUTE': 'minutes',
-             'SECOND': 'seconds', 'MS': 'seconds', 'MILLISECOND': 'seconds'}
-
-def datepart(a):
-    p = a[0].upper()
-    if p in ('WEEKDAY', 'DW'):
-        return "(CAST(strftime('%%w', %s) AS INTEGER) + 1)" % a[1]
-    return "CAST(strftime('%s', %s) AS INTEGER)" % (PARTS[p], a[1])
-
-def dateadd(a):
-    p = a[0].upper()
-    n = '(%s) / 1000.0' % a[1] if p in ('MS', 'MILLISECOND') else a[1]
-    return "strftime('%%Y-%%m-%%d %%H:%%M:%%f', %s, (%s) || ' %s')" % (a[2], n, ADD_UNITS[p])
+PARTS = {'YEAR': '%Y', 'MONTH': '%m', 'DAY': '%d', 'HOUR': '%H', 'MINUTE': '%M', 'SECOND': '%S'}
 
 def convert(a):
-    t = a[0].split('(')[0].upper()
-    if t == 'DATE':
+    t = DECL.get(a[0].split('(')[0].upper())
+    if a[0].upper() == 'DATE':
         return "(substr(%s, 1, 10) || ' 00:00:00.000')" % a[1]
-    if DECL.get(t) == 'datetime':
-        return a[1]
-    return 'CAST(%s AS %s)' % (a[1], {'nvarchar': 'TEXT', 'float': 'REAL'}.get(DECL.get(t), 'INTEGER' if DECL.get(t) else 'NUMERIC'))
+    return a[1] if t == 'datetime' else 'CAST(%s AS %s)' % (a[1], {'nvarchar': 'TEXT', 'float': 'REAL'}.get(t, 'INTEGER'))
 
 TOP = re.compile(r'\bTOP\s*(\(\s*[^()]*\)|\d+)', re.I)
 
@@ -196,12 +163,9 @@ def rewrite(sql):
     s = re.sub(r'\bSCOPE_IDENTITY\s*\(\s*\)|@@IDENTITY', 'last_insert_rowid()', s, flags=re.I)
     s = re.sub(r'@@ROWCOUNT', 'changes()', s, flags=re.I)
     s = re.sub(r'\bCOUNT_BIG\s*\(', 'COUNT(', s, flags=re.I)
-    s = re.sub(r'\bGETDATE\s*\(\s*\)', "strftime('%Y-%m-%d %H:%M:%f', 'now', 'localtime')", s, flags=re.I)
-    s = calls(s, 'DATEPART', datepart)
-    s = calls(s, 'DATEADD', dateadd)
+    s = calls(s, 'DATEPART', lambda a: "CAST(strftime('%s', %s) AS INTEGER)" % (PARTS[a[0].upper()], a[1]))
     s = calls(s, 'CONVERT', convert)
     s = calls(s, 'ISNULL', lambda a: 'IFNULL(%s)' % ', '.join(a))
-    s = calls(s, 'LEN', lambda a: 'LENGTH(RTRIM(%s))' % a[0])
     return restore(top_to_limit(s), lits)
 
 def like(pattern, value, escape=None):
@@ -214,12 +178,10 @@ def like(pattern, value, escape=None):
         if c == escape and i + 1 < len(pattern):
             i += 1
             rx += re.escape(pattern[i])
-        elif c == '%':
-            rx += '.*'
-        elif c == '_':
-            rx += '.'
-        elif c == '[' and ']' in pattern[i + 1:]:
-            j = pattern.index(']', i + 2 if pattern[i + 1:i + 2] == ']' else i + 1)
+        elif c in '%_':
+            rx += '.*' if c == '%' else '.'
+        elif c == '[' and ']' in pattern[i + 2:]:
+            j = pattern.index(']', i + 2)
             body = pattern[i + 1:j]
             rx += '[' + ('^' + body[1:] if body.startswith('^') else body).replace('\\', '\\\\') + ']'
             i = j
@@ -228,7 +190,7 @@ def like(pattern, value, escape=None):
         i += 1
     return re.fullmatch(rx, str(value), re.I | re.S) is not None
 
-SPLIT = re.compile(r'\b(SELECT|INSERT|UPDATE|DELETE|BACKUP|RESTORE|USE|SET|DECLARE)\b|[();]', re.I)
+SPLIT = re.compile(r'\b(SELECT|INSERT|UPDATE|DELETE|BACKUP|RESTORE|USE|SET)\b|[();]', re.I)
 
 def statements(sql):
     """Splits a batch into statements; LINQ to SQL separates them by line breaks, not semicolons."""
@@ -236,44 +198,18 @@ def statements(sql):
     out, start, depth = [], 0, 0
     for m in SPLIT.finditer(s):
         tok = m.group(0).upper()
-        if tok == '(':
-            depth += 1
-        elif tok == ')':
-            depth -= 1
+        if tok in '()':
+            depth += 1 if tok == '(' else -1
         elif depth == 0:
             cur = s[start:m.start()].strip().upper()
             first = cur.split(None, 1)[0] if cur else ''
-            union = re.search(r'\b(UNION|ALL|EXCEPT|INTERSECT)\s*$', cur)
-            if tok == ';' or (cur and not union and not (tok == 'SET' and first == 'UPDATE')
+            if tok == ';' or (cur and not re.search(r'\b(UNION|ALL|EXCEPT|INTERSECT)$', cur)
+                              and not (tok == 'SET' and first == 'UPDATE')
                               and not (tok == 'SELECT' and first == 'INSERT' and 'VALUES' not in cur)):
                 out.append(s[start:m.start()])
                 start = m.start() + (tok == ';')
     out.append(s[start:])
     return [restore(x, lits).strip() for x in out if x.strip()]
-
-def item_type(expr, sql, depth=0):
-    """Result type of a select-list expression that is not a plain table column."""
-    e = re.sub(r'\s+AS\s+\[[^\]]*\]\s*$', '', expr.strip(), flags=re.I).strip()
-    while e.startswith('(') and e.endswith(')'):
-        e = e[1:-1].strip()
-    m = re.match(r'(\w+)\s*\(', e)
-    f = m.group(1).upper() if m else ''
-    if f == 'CONVERT':
-        return DECL.get(re.match(r'CONVERT\s*\(\s*(\w+)', e, re.I).group(1).upper())
-    if f == 'COUNT_BIG':
-        return 'bigint'
-    if f in ('COUNT', 'DATEPART', 'UNICODE', 'LEN', 'CHARINDEX', 'DATALENGTH'):
-        return 'int'
-    m = re.search(r'\[(\w+)\]\s*\)?$', e)
-    if not m or depth > 5:
-        return None
-    # a column or an aggregate of one: an alias given in a subquery, or a column of the schema
-    for s in re.finditer(r'\bSELECT\b', sql, re.I):
-        for it in select_items(sql[s.start():]):
-            a = re.search(r'\s+AS\s+\[(\w+)\]\s*$', it, re.I)
-            if a and a.group(1) == m.group(1) and it.strip() != expr.strip():
-                return item_type(it, sql, depth + 1)
-    return SCHEMA_TYPES.get(m.group(1).upper())
 
 def select_items(sql):
     """Top-level select-list expressions of a SELECT statement."""
@@ -283,49 +219,67 @@ def select_items(sql):
         return []
     items, depth, start = [], 0, m.end()
     for t in re.finditer(r'[(),]|\bFROM\b', s[m.end():], re.I):
-        i = m.end() + t.start()
-        c = t.group(0)
-        if c == '(':
-            depth += 1
-        elif c == ')':
-            depth -= 1
+        i, c = m.end() + t.start(), t.group(0)
+        if c in '()':
+            depth += 1 if c == '(' else -1
         elif depth == 0:
-            items.append(restore(s[start:i], lits))
+            items.append(restore(s[start:i], lits).strip())
             start = i + 1
             if c.upper() == 'FROM':
                 return items
-    items.append(restore(s[start:], lits))
-    return items
+    return items + [restore(s[start:], lits).strip()]
+
+def item_type(expr, sql, depth=0):
+    """Result type of a select-list expression that is not a plain table column."""
+    e = re.sub(r'\s+AS\s+\[[^\]]*\]$', '', expr, flags=re.I).strip('() \r\n\t')
+    f = re.match(r'(\w+)\s*\(\s*(\w*)', e)
+    if f and f.group(1).upper() == 'CONVERT':
+        return DECL.get(f.group(2).upper())
+    if f and f.group(1).upper() in ('COUNT', 'DATEPART', 'UNICODE'):
+        return 'int'
+    if f and f.group(1).upper() == 'COUNT_BIG':
+        return 'bigint'
+    col = re.search(r'\[(\w+)\]\)?$', e)
+    if not col or depth > 5:
+        return None
+    # a column or an aggregate of one: an alias given in a subquery, else a column of the schema
+    for s in re.finditer(r'\bSELECT\b', sql, re.I):
+        for it in select_items(sql[s.start():]):
+            if re.search(r'\sAS\s+\[%s\]$' % col.group(1), it, re.I) and it != expr:
+                return item_type(it, sql, depth + 1)
+    return SCHEMA_TYPES.get(col.group(1).upper())
 
 def column_type(values, expr, sql):
+    """The declared type of the column, else that of the expression, else that of the values."""
     for v in values:
         if isinstance(v, Typed):
             return v.type
     t = expr and item_type(expr, sql)
-    if t:
-        return t
     for v in values:
+        if t or v is None:
+            continue
         if isinstance(v, int):
-            return 'int' if all(not isinstance(x, int) or -2 ** 31 <= x < 2 ** 31 for x in values) else 'bigint'
+            return 'int' if all(x is None or -2 ** 31 <= x < 2 ** 31 for x in values) else 'bigint'
         if isinstance(v, float):
             return 'float'
-        if isinstance(v, str) and re.fullmatch(r'\d{4}-\d\d-\d\d \d\d:\d\d:\d\d(\.\d+)?', v):
+        if re.fullmatch(r'\d{4}-\d\d-\d\d \d\d:\d\d:\d\d(\.\d+)?', str(v)):
             return 'datetime'
-    return 'nvarchar'
+    return t or 'nvarchar'
 
-def resultset(cur, rows, sql, tok, more):
+def resultset(cur, sql, tok, more):
+    rows = cur.fetchall()
     names = [d[0] for d in cur.description]
     items = select_items(sql)
-    types = [column_type([r[i] for r in rows], items[i] if len(items) == len(names) else None, sql)
+    types = [TYPES[column_type([r[i] for r in rows], items[i] if len(items) == len(names) else None, sql)]
              for i in range(len(names))]
     out = bytearray(b'\x81' + struct.pack('<H', len(names)))
     for n, t in zip(names, types):
-        out += struct.pack('<IH', 0, 0x0001) + TYPES[t][0] + bvar(n)
+        out += struct.pack('<IH', 0, 1) + t[0] + bvar(n)
     for r in rows:
         out += b'\xD1'
         for v, t in zip(r, types):
             v = v.value if isinstance(v, Typed) else v
-            out += NULLS[t] if v is None else TYPES[t][1](v)
+            out += t[2] if v is None else t[1](v)
     return bytes(out + done(COUNT | more, 0xC1, len(rows), tok))
 
 # ---- database files ---------------------------------------------------------------------------
@@ -334,13 +288,12 @@ def open_db(path):
     with INIT_LOCK:
         db = sqlite3.connect(path, timeout=30, isolation_level=None, check_same_thread=False,
                              detect_types=sqlite3.PARSE_DECLTYPES)
-        if not db.execute("SELECT count(*) FROM sqlite_master").fetchone()[0]:
+        if not db.execute('SELECT count(*) FROM sqlite_master').fetchone()[0]:
             with open(SCHEMA, encoding='utf-8') as f:
                 db.executescript(f.read())
-        if not SCHEMA_TYPES:
-            for n, t in db.execute("SELECT c.name || '', c.type || '' FROM sqlite_master AS m, pragma_table_info(m.name) AS c"
-                                   " WHERE m.type = 'table'").fetchall():
-                SCHEMA_TYPES.setdefault(n.upper(), DECL.get(re.split(r'[\s(]', t.upper())[0]))
+        for n, t in db.execute("SELECT c.name || '', c.type || '' FROM sqlite_master AS m, pragma_table_info(m.name) AS c"
+                               " WHERE m.type = 'table'").fetchall():
+            SCHEMA_TYPES.setdefault(n.upper(), DECL.get(re.split(r'[\s(]', t.upper())[0]))
     db.execute('PRAGMA foreign_keys = ON')
     db.create_function('like', 2, like, deterministic=True)
     db.create_function('like', 3, like, deterministic=True)
@@ -352,22 +305,20 @@ def copy_db(src, dst):
         raise OSError("Cannot open backup device '%s'." % src)
     s, d = sqlite3.connect(src, timeout=30), sqlite3.connect(dst, timeout=30)
     try:
-        if not s.execute("SELECT count(*) FROM sqlite_master").fetchone()[0]:
-            raise sqlite3.DatabaseError("'%s' is not a database backup" % src)
+        if not s.execute('SELECT count(*) FROM sqlite_master').fetchone()[0]:
+            raise sqlite3.DatabaseError("'%s' is not a database backup." % src)
         s.backup(d)
     finally:
         s.close()
         d.close()
 
-def unq(name):
-    return name.strip()[1:-1].replace(']]', ']') if name.strip().startswith('[') else name.strip()
-
 # ---- connections ------------------------------------------------------------------------------
 class Handler(socketserver.BaseRequestHandler):
+    """One client connection with its own SQLite connection, on its own thread."""
+
     def setup(self):
         self.db = self.tx = None
         self.packet_size = 4096
-        self.spid = 51
 
     def recv(self, n):
         buf = b''
@@ -382,26 +333,24 @@ class Handler(socketserver.BaseRequestHandler):
         size = self.packet_size - 8
         chunks = [payload[i:i + size] for i in range(0, len(payload), size)] or [b'']
         for i, c in enumerate(chunks):
-            self.request.sendall(struct.pack('>BBHHBB', 4, i == len(chunks) - 1, len(c) + 8, self.spid, (i + 1) % 256, 0) + c)
+            self.request.sendall(struct.pack('>BBHHBB', 4, i == len(chunks) - 1, len(c) + 8, 51, (i + 1) % 256, 0) + c)
 
     def handle(self):
         try:
             while True:
                 data, typ, status = b'', None, 0
-                while True:
+                while not status & 1:
                     t, st, length = struct.unpack('>BBH', self.recv(4))
                     self.recv(4)
                     data += self.recv(length - 8)
                     typ, status = typ or t, status | st
-                    if st & 1:
-                        break
                 try:
                     if status & 0x08 and self.db.in_transaction and not self.tx:
                         self.db.execute('ROLLBACK')  # a pooled connection handed out again
                     reply = {0x12: self.prelogin, 0x10: self.login, 0x01: self.batch, 0x03: self.rpc, 0x0E: self.tm,
                              0x06: lambda d: done(0x20)}[typ](data)
                 except Exception as e:
-                    reply = message(0xAA, 50000, 'Unsupported request %r' % e if isinstance(e, KeyError) else str(e), 1, 16) + done(ERROR)
+                    reply = error(e)
                 self.send(reply)
         except (EOFError, ConnectionError):
             pass
@@ -410,6 +359,7 @@ class Handler(socketserver.BaseRequestHandler):
                 self.db.close()
 
     def prelogin(self, d):
+        # VERSION 10.50.1600, ENCRYPTION not supported, INSTOPT, THREADID, MARS off
         opts = [(0, bytes([10, 50, 0x06, 0x40, 0, 0])), (1, b'\x02'), (2, b'\x00'), (3, b''), (4, b'\x00')]
         head, body = b'', b''
         for tok, val in opts:
@@ -422,84 +372,49 @@ class Handler(socketserver.BaseRequestHandler):
         def field(p):
             off, n = struct.unpack_from('<HH', d, p)
             return d[off:off + 2 * n].decode('utf-16-le')
-        self.path = field(82) or field(68)
-        self.dbname = self.path or 'master'
+        self.path = self.dbname = field(82) or field(68)  # AtchDBFile, else Database
         self.db = open_db(self.path)
         return (envchange(1, self.dbname, 'master') + message(0xAB, 5701, "Changed database context to '%s'." % self.dbname, 2)
                 + envchange(7, COLLATION, b'') + envchange(2, 'us_english', '')
-                + message(0xAB, 5703, 'Changed language setting to us_english.') + token(0xAD, b'\x01' + bytes.fromhex('74000004')
-                + bvar('Microsoft SQL Server') + bytes([10, 50, 0x06, 0x40])) + envchange(4, str(self.packet_size), '4096') + done())
+                + message(0xAB, 5703, 'Changed language setting to us_english.')
+                + token(0xAD, b'\x01' + bytes.fromhex('74000004') + bvar('Microsoft SQL Server') + bytes([10, 50, 0x06, 0x40]))
+                + envchange(4, str(self.packet_size), '4096') + done())
 
     def batch(self, d):
-        n = struct.unpack_from('<I', d)[0]
-        return self.run(d[n:].decode('utf-16-le'), {}, 0xFD)
+        return self.run(d[struct.unpack_from('<I', d)[0]:].decode('utf-16-le'), {}, 0xFD)
 
     def rpc(self, d):
+        """sp_executesql (ProcID 10): statement, parameter declarations, then the parameters."""
         p = struct.unpack_from('<I', d)[0]
-        nl = struct.unpack_from('<H', d, p)[0]
-        if nl != 0xFFFF or struct.unpack_from('<H', d, p + 2)[0] != 10:
+        if d[p:p + 4] != b'\xFF\xFF\x0A\x00':
             return message(0xAA, 2812, 'Only sp_executesql is supported.', 62, 16) + done(ERROR)
         p += 6
         params = []
         while p < len(d) and d[p] not in (0x80, 0xFF, 0xFE):
             name = d[p + 1:p + 1 + 2 * d[p]].decode('utf-16-le')
             p += 2 + 2 * d[p]
-            t, scale, p = self.typeinfo(d, p)
-            raw, p = self.value(d, p, t)
-            params.append((name, decode_param(t, scale, raw)))
-        args = {n.lstrip('@'): v for n, v in params[2:]}
-        return self.run(params[0][1], args, 0xFF) + b'\x79' + struct.pack('<i', 0) + done(0, 0xE0, 0, 0xFE)
-
-    @staticmethod
-    def typeinfo(d, p):
-        t, scale = d[p], 0
-        p += 1
-        if t in (0x26, 0x68, 0x6D, 0x6E, 0x6F, 0x24):
-            p += 1
-        elif t in (0x37, 0x3F, 0x6A, 0x6C):
-            scale = d[p + 2]
-            p += 3
-        elif t in (0x29, 0x2A, 0x2B):
-            scale = d[p]
-            p += 1
-        elif t in (0xA5, 0xA7, 0xAD, 0xAF, 0xE7, 0xEF):
-            t = t | (0x100 if struct.unpack_from('<H', d, p)[0] == 0xFFFF else 0)
-            p += 2 + (5 if t & 0xFF in (0xA7, 0xAF, 0xE7, 0xEF) else 0)
-        elif t in (0x22, 0x23, 0x63):
-            p += 4 + (5 if t != 0x22 else 0)
-        return t, scale, p
-
-    @staticmethod
-    def value(d, p, t):
-        fixed = {0x1F: 0, 0x30: 1, 0x32: 1, 0x34: 2, 0x38: 4, 0x3A: 4, 0x3B: 4, 0x3C: 8, 0x3D: 8, 0x3E: 8, 0x7A: 4, 0x7F: 8}
-        if t in fixed:
-            return (d[p:p + fixed[t]] if t else None), p + fixed[t]
-        if t & 0x100:  # PLP: (MAX) types
-            if struct.unpack_from('<Q', d, p)[0] == 0xFFFFFFFFFFFFFFFF:
-                return None, p + 8
-            raw, p = b'', p + 8
-            while True:
-                n = struct.unpack_from('<I', d, p)[0]
-                p += 4
-                if not n:
-                    return raw, p
-                raw += d[p:p + n]
-                p += n
-        if t in (0xA5, 0xA7, 0xAD, 0xAF, 0xE7, 0xEF):
-            n = struct.unpack_from('<H', d, p)[0]
-            return (None, p + 2) if n == 0xFFFF else (d[p + 2:p + 2 + n], p + 2 + n)
-        if t in (0x22, 0x23, 0x63):
-            if not d[p]:
-                return None, p + 1
-            p += 1 + d[p] + 8
-            n = struct.unpack_from('<I', d, p)[0]
-            return d[p + 4:p + 4 + n], p + 4 + n
-        n = d[p]
-        return (d[p + 1:p + 1 + n] if n else None), p + 1 + n
+            t, plp = d[p], d[p + 1:p + 3] == b'\xFF\xFF'
+            p += {0xA7: 8, 0xAF: 8, 0xE7: 8, 0xEF: 8, 0x28: 1, 0x63: 10}.get(t, 2)  # TYPE_INFO
+            if t == 0x63:  # NTEXT, for texts over 4000 characters
+                n = struct.unpack_from('<i', d, p)[0]
+                raw, p = (d[p + 4:p + 4 + n] if n >= 0 else None), p + 4 + max(n, 0)
+            elif plp:  # NVARCHAR(MAX), for texts over 4000 characters: chunks after an 8-byte length
+                raw, p = (None, p + 8) if d[p:p + 8] == b'\xFF' * 8 else (b'', p + 8)
+                while raw is not None and struct.unpack_from('<I', d, p)[0]:
+                    n = struct.unpack_from('<I', d, p)[0]
+                    raw, p = raw + d[p + 4:p + 4 + n], p + 4 + n
+                p += 4 if raw is not None else 0
+            elif t in (0xA7, 0xAF, 0xE7, 0xEF):
+                n = struct.unpack_from('<H', d, p)[0]
+                raw, p = (None if n == 0xFFFF else d[p + 2:p + 2 + n]), p + 2 + (0 if n == 0xFFFF else n)
+            else:
+                raw, p = (d[p + 1:p + 1 + d[p]] or None), p + 1 + d[p]
+            params.append((name.lstrip('@'), decode_param(t, raw)))
+        return self.run(params[0][1], dict(params[2:]), 0xFF) + b'\x79' + struct.pack('<i', 0) + done(0, 0xE0, 0, 0xFE)
 
     def tm(self, d):
-        p = struct.unpack_from('<I', d)[0]
-        req = struct.unpack_from('<H', d, p)[0]
+        """Transaction manager request: begin (5), commit (7), rollback (8)."""
+        req = struct.unpack_from('<H', d, struct.unpack_from('<I', d)[0])[0]
         if req == 5:
             self.db.execute('BEGIN IMMEDIATE')
             self.tx = struct.pack('<Q', next(TX_IDS))
@@ -508,50 +423,42 @@ class Handler(socketserver.BaseRequestHandler):
             if self.db.in_transaction:
                 self.db.execute('COMMIT' if req == 7 else 'ROLLBACK')
             out, self.tx = envchange(9 if req == 7 else 10, b'', self.tx or bytes(8)), None
-            q = p + 3 + 2 * d[p + 2]
-            if q < len(d) and d[q] & 1:
-                return out + self.tm(d[:p] + b'\x05\x00' + d[q + 1:])
             return out + done()
         return done()
 
     def run(self, sql, args, tok):
         """Runs each statement of a batch or an sp_executesql call and answers its results."""
-        out = b''
-        stmts = statements(sql)
+        out, stmts = b'', statements(sql)
+        inproc = MORE if tok == 0xFF else 0
         for i, st in enumerate(stmts):
-            more = MORE if i < len(stmts) - 1 or tok == 0xFF else 0
             try:
-                out += self.execute(st, args, tok, more)
+                out += self.execute(st, args, tok, MORE if i < len(stmts) - 1 else inproc)
             except Exception as e:
-                num = 2627 if 'UNIQUE' in str(e) else 547 if 'FOREIGN KEY' in str(e) else 50000
-                return out + message(0xAA, num, str(e), 1, 16) + done(ERROR | (MORE if tok == 0xFF else 0), 0, 0, tok)
-        return out or done(MORE if tok == 0xFF else 0, 0, 0, tok)
+                return out + error(e, tok, inproc)
+        return out or done(inproc, 0, 0, tok)
 
     def execute(self, st, args, tok, more):
         word = st.split(None, 1)[0].upper()
         if word == 'USE':
-            old, self.dbname = self.dbname, unq(st[3:].strip().rstrip(';'))
+            old, self.dbname = self.dbname, re.sub(r'^\[|\]$', '', st[3:].strip()).replace(']]', ']')
             return envchange(1, self.dbname, old) + done(more, 0, 0, tok)
-        if word in ('SET', 'DECLARE'):
+        if word == 'SET':
             return done(more, 0, 0, tok)
         if word in ('BACKUP', 'RESTORE'):
+            # the database named by a path is that file, else this connection's; on RESTORE the
+            # data file (not .ldf) of MOVE ... TO N'path' is the target
             s, lits = protect(st)
-            name = unq(re.match(r'\w+\s+DATABASE\s+(\[(?:[^\]]|\]\])*\]|\S+)', s, re.I).group(1))
-            disk = restore(re.search(r'\bDISK\s*=\s*(\x01\d+\x01)', s, re.I).group(1), lits)[1:-1].replace("''", "'")
+            name = re.match(r'\w+\s+DATABASE\s+\[((?:[^\]]|\]\])*)\]', s, re.I).group(1).replace(']]', ']')
+            disk = literal(re.search(r'\bDISK\s*=\s*(\x01\d+\x01)', s, re.I).group(1), lits)
             dbfile = name if re.search(r'[/\\]|\.mdf$', name, re.I) else self.path
-            if word == 'BACKUP':
-                copy_db(dbfile, disk)
-            else:
-                for m in re.finditer(r'\bMOVE\s+\x01\d+\x01\s+TO\s+(\x01\d+\x01)', s, re.I):
-                    target = restore(m.group(1), lits)[1:-1].replace("''", "'")
-                    if not re.search(r'_log\.ldf$|\.ldf$', target, re.I):
-                        dbfile = target
-                copy_db(disk, dbfile)
+            for m in re.finditer(r'\bMOVE\s+\x01\d+\x01\s+TO\s+(\x01\d+\x01)', s, re.I):
+                if not literal(m.group(1), lits).lower().endswith('.ldf'):
+                    dbfile = literal(m.group(1), lits)
+            copy_db(dbfile, disk) if word == 'BACKUP' else copy_db(disk, dbfile)
             return done(more, 0, 0, tok)
-        sqlst = rewrite(st)
-        cur = self.db.execute(sqlst, args)
+        cur = self.db.execute(rewrite(st), args)
         if cur.description:
-            return resultset(cur, cur.fetchall(), st, tok, more)
+            return resultset(cur, st, tok, more)
         return done(COUNT | more, {'INSERT': 0xC3, 'UPDATE': 0xC5, 'DELETE': 0xC4}.get(word, 0), max(cur.rowcount, 0), tok)
 
 class Server(socketserver.ThreadingTCPServer):
