@@ -347,7 +347,7 @@ namespace WeldeTia.CustomUserControls
                         case FileType.PDF:
                             // Only PDF output offers opening the file; XML output offers showing
                             // the folder only.
-                            var pdfFile = (await farma.CreatePdfPresun(presuny, presunType, rusenie))?.File;
+                            var pdfFile = (await (farma.CreatePdfPresun(presuny, presunType, rusenie) ?? Task.FromResult<PDF.PdfPresun>(null)))?.File;
                             if (pdfFile != null)
                             {
                                 this.ShowFile(pdfFile, true);
@@ -355,7 +355,7 @@ namespace WeldeTia.CustomUserControls
 
                             break;
                         case FileType.XML:
-                            var xmlFile = await farma.CreateXmlPresunu(presuny, presunType, rusenie);
+                            var xmlFile = await (farma.CreateXmlPresunu(presuny, presunType, rusenie) ?? Task.FromResult<string>(null));
                             if (!string.IsNullOrEmpty(xmlFile))
                             {
                                 this.ShowFile(new FileInfo(xmlFile), false);

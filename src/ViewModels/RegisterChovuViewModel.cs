@@ -138,9 +138,10 @@ namespace WeldeTia.ViewModels
                 this.DrobnyPredaj = registerChovu.DrobnyPredaj;
                 // The field is set directly so the Dovoz setter sees the real export count. For
                 // example, with Vyvoz 4 and Dovoz 0, the country code loaded by the base stays.
+                // Likewise prisun, so an outgoing day keeps its counterpart.
                 this.vyvoz = registerChovu.Vyvoz;
                 this.Dovoz = registerChovu.Dovoz;
-                this.Prisun = registerChovu.Prisun;
+                this.prisun = registerChovu.Prisun;
                 this.Odsun = registerChovu.Odsun;
             }
         }
@@ -157,7 +158,7 @@ namespace WeldeTia.ViewModels
                 this.DrobnyPredaj = registerChovu.DrobnyPredaj;
                 this.vyvoz = registerChovu.Vyvoz;
                 this.Dovoz = registerChovu.Dovoz;
-                this.Prisun = registerChovu.Prisun;
+                this.prisun = registerChovu.Prisun;
                 this.Odsun = registerChovu.Odsun;
             }
         }
