@@ -1024,6 +1024,8 @@ namespace WeldeTia
             catch (Exception ex)
             {
                 Log.Exception(ex);
+                // Unqueued, or every later SubmitChanges would try the refused farms again.
+                this.ClearPendingInserts();
             }
 
             return result;

@@ -9,7 +9,8 @@ namespace WeldeTia.Converters
 {
     /// <summary>
     /// Reads the farms file into JsonFarma. Each farm of its "Farmy" array becomes a new Farma
-    /// entity with new address, contact and holder entities, ready to be inserted as they are.
+    /// entity with new address, contact and holder entities, ready to be inserted as they are
+    /// (a legal person may be one already stored, see ToDrzitel).
     /// The parts of a farm have the shape of the classes nested in JsonFarma. Read only.
     /// </summary>
     public class JsonFarmaConverter : JsonConverter
@@ -24,10 +25,9 @@ namespace WeldeTia.Converters
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
         {
             var farmy = new List<Farma>();
+            var ica = new HashSet<int>();
             foreach (var farma in JObject.Load(reader)["Farmy"])
             {
-                var drzitel = farma["Drzitel"]?.ToObject<JsonFarma.Drzitel>();
-                var po = drzitel?.PravnickaOsoba;
                 farmy.Add(new Farma
                 {
                     Cislo = (string)farma["Cislo"],
@@ -36,20 +36,7 @@ namespace WeldeTia.Converters
                     Hash = (string)farma["Hash"],
                     Adresa = ToAdresa(farma["Adresa"]?.ToObject<JsonFarma.Adresa>()),
                     Kontakt = ToKontakt(farma["Kontakt"]?.ToObject<JsonFarma.Kontakt>()),
-                    Drzitel = drzitel == null ? null : new Drzitel
-                    {
-                        FyzickaOsoba = ToFyzickaOsoba(drzitel.FyzickaOsoba),
-                        PravnickaOsoba = po == null ? null : new PravnickaOsoba
-                        {
-                            // Taken from the file as a whole number: a float holds an eight-digit
-                            // ICO only approximately.
-                            ICO = (int)farma["Drzitel"]["PravnickaOsoba"]["ICO"],
-                            Nazov = po.Nazov,
-                            Adresa = ToAdresa(po.Adresa),
-                            Kontakt = ToKontakt(po.Kontakt),
-                            Konatel = ToFyzickaOsoba(po.FyzickaOsoba)
-                        }
-                    }
+                    Drzitel = ToDrzitel(farma["Drzitel"], ica)
                 });
             }
             return new JsonFarma { Farmy = farmy };
@@ -58,6 +45,36 @@ namespace WeldeTia.Converters
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
         {
             throw new NotSupportedException();
+        }
+
+        /// <summary>
+        /// A legal person already stored, or met earlier in the file, is linked by its ICO only:
+        /// its entity keeps one holder, so giving it to a second one would unlink the first.
+        /// </summary>
+        private static Drzitel ToDrzitel(JToken token, HashSet<int> ica)
+        {
+            var drzitel = token?.ToObject<JsonFarma.Drzitel>();
+            if (drzitel == null)
+                return null;
+            var result = new Drzitel { FyzickaOsoba = ToFyzickaOsoba(drzitel.FyzickaOsoba) };
+            var po = drzitel.PravnickaOsoba;
+            if (po == null)
+                return result;
+            // Taken from the file as a whole number: a float holds an eight-digit ICO only
+            // approximately.
+            int ico = (int)token["PravnickaOsoba"]["ICO"];
+            if (!ica.Add(ico) || DatabaseUtils.Instance.SelectByID(ico) != null)
+                result.PravnickaOsoba_ID = ico;
+            else
+                result.PravnickaOsoba = new PravnickaOsoba
+                {
+                    ICO = ico,
+                    Nazov = po.Nazov,
+                    Adresa = ToAdresa(po.Adresa),
+                    Kontakt = ToKontakt(po.Kontakt),
+                    Konatel = ToFyzickaOsoba(po.FyzickaOsoba)
+                };
+            return result;
         }
 
         /// <summary>

@@ -42,7 +42,7 @@ namespace WeldeTia.XML
                 do
                 {
                     HlasenieLiahneRecordViewModel recordVm = enumerator.Current as HlasenieLiahneRecordViewModel;
-                    XmlHlasenieLiahenRiadok xmlRecord = new XmlHlasenieLiahenRiadok(recordVm);
+                    XmlHlasenieLiahenRiadok xmlRecord = recordVm == null ? new XmlHlasenieLiahenRiadok(0, string.Empty) { ExportPocet = string.Empty } : new XmlHlasenieLiahenRiadok(recordVm);
                     // The increment runs before the modulo, so numbering starts at 1, and a count
                     // divisible by 15 maps to 1. For example, the 14th row gets 14 and the 15th
                     // gets 1.
