@@ -1561,7 +1561,9 @@ namespace WeldeTia
             this.db.Connection.ChangeDatabase("master");
             restoreSource.SqlRestore(new Server(new ServerConnection(this.db.Connection as SqlConnection)));
             this.db.Connection.ChangeDatabase(DatabaseName);
-            // The old context still tracks rows and keys that the restored database no longer has.
+            // The old context still tracks rows and keys that the restored database no longer has,
+            // and its open connection would keep the next restore from getting exclusive access.
+            this.db.Dispose();
             this.db = new WeldeTia.db.WeldeTiaDbDataContext();
 
             return true;
