@@ -293,8 +293,8 @@ namespace WeldeTia
         /// <returns> Count of hens on beginning of month as defined in function parameters</returns>
         public int GetHlaseniePociatocnyStav(string cisloFarmy, int year, int month, int druh, char kategoria, string charakter)
         {
-            var firstDayRecord = this.db.RegisterChovus.Where(x => x.Register.CisloFarmy == cisloFarmy && x.Register.Datum.Year == year && x.Register.Datum.Month == month && x.Register.Druh == druh && x.Register.Kategoria == kategoria && x.Register.Charakter == charakter.ToString()).ToList().Last();
-            // The opening count of the month is the closing count of the last listed row minus
+            var firstDayRecord = this.db.RegisterChovus.Where(x => x.Register.CisloFarmy == cisloFarmy && x.Register.Datum.Year == year && x.Register.Datum.Month == month && x.Register.Druh == druh && x.Register.Kategoria == kategoria && x.Register.Charakter == charakter.ToString()).ToList().OrderBy(x => x.Register, new RegisterComparer(WeldeTia.Enums.SortOrder.DESC)).Last();
+            // The opening count of the month is the closing count of the oldest row minus
             // that row's own day change. Last throws when the month has no matching records.
             return firstDayRecord.Register.KonecnyStav + firstDayRecord.GetDaySummary() * -1;
         }
@@ -303,10 +303,11 @@ namespace WeldeTia
         {
             var firstDayLowerBound = 0;
             var result = this.db.Registers
-                .Where(x => x.CisloFarmy == cisloFarmy && x.Datum.Year == year && x.Datum.Month == month && x.Druh == druh && x.Kategoria == kategoria && x.Charakter == charakter.ToString());
-            // Item1 is the closing count of the last listed row minus its day change, with a
-            // missing summary counted as 0. Item2 is the closing count of the first listed row.
-            // Last throws when the month has no matching records.
+                .Where(x => x.CisloFarmy == cisloFarmy && x.Datum.Year == year && x.Datum.Month == month && x.Druh == druh && x.Kategoria == kategoria && x.Charakter == charakter.ToString())
+                .AsEnumerable().OrderBy(x => x, new RegisterComparer(WeldeTia.Enums.SortOrder.DESC));
+            // Rows are listed newest first. Item1 is the closing count of the last listed row
+            // minus its day change, with a missing summary counted as 0. Item2 is the closing
+            // count of the first listed row. Last throws when the month has no matching records.
             var lastDayRecord = result.ToList().Last();
             var firstDayUpperBound = lastDayRecord.KonecnyStav + (lastDayRecord.GetDaySummary() ?? 0) * -1;
             firstDayLowerBound = result.First().KonecnyStav;
@@ -1000,9 +1001,9 @@ namespace WeldeTia
 
         private IEnumerable<NumberedRegisterViewModel> GetNumberedRegisters(string cisloFarmy, int druh, char kategoria, string charakter)
         {
-            // Numbers the group's rows from 1 in the order the query returns them. The rest of
-            // this class treats a smaller row number as a later record.
-            return this.db.Registers.Where(x => x.CisloFarmy == cisloFarmy && x.Druh == druh && x.Kategoria == kategoria && x.Charakter == charakter).AsEnumerable().Select((x, i) => new NumberedRegisterViewModel(i + 1, x));
+            // Numbers the group's rows from 1, newest first as in CalculateRowNumberBeforeInsert.
+            // The rest of this class treats a smaller row number as a later record.
+            return this.db.Registers.Where(x => x.CisloFarmy == cisloFarmy && x.Druh == druh && x.Kategoria == kategoria && x.Charakter == charakter).AsEnumerable().OrderBy(x => x, new RegisterComparer(WeldeTia.Enums.SortOrder.DESC)).Select((x, i) => new NumberedRegisterViewModel(i + 1, x));
         }
 
         /// <summary>
@@ -1178,8 +1179,8 @@ namespace WeldeTia
         }
 
         /// <summary>
-        /// Nothing here filters by farm. Single throws when no row, or more than one row, matches
-        /// the day, category and partner keys.
+        /// Single throws when no row of the farm, or more than one, matches the day, category and
+        /// partner keys.
         /// </summary>
         public RegisterChovu UpdateRegisterRecord(RegisterChovuViewModel viewModel, ref PresunChange presunChange)
         {
@@ -1188,7 +1189,8 @@ namespace WeldeTia
                 throw new ArgumentNullException("Register record view model can't be null");
             }
 
-            var record = this.db.RegisterChovus.Single(x => x.Register.Datum == viewModel.Datum
+            var record = this.db.RegisterChovus.Single(x => x.Register.CisloFarmy == viewModel.Farma.Cislo
+                                                            && x.Register.Datum == viewModel.Datum
                                                             && x.Register.Druh == (int)viewModel.Druh
                                                             && x.Register.Kategoria == (char)viewModel.Kategoria
                                                             && x.Register.Charakter == viewModel.Charakter.ToString()
@@ -1217,20 +1219,19 @@ namespace WeldeTia
             }
             else if (record.Prisun > 0 && viewModel.Prisun == 0 && record.Odsun > 0 && viewModel.Odsun == 0)
             {
-                // When a move is removed, the partner is cleared to an empty string rather than
-                // null.
+                // When a move is removed, the partner is cleared.
                 presunChange = PresunChange.REMOVE;
-                record.Register.Dodavatel_Odberatel = string.Empty;
+                record.Register.Dodavatel_Odberatel = null;
             }
             else if (record.Prisun > 0 && viewModel.Prisun == 0 && record.Odsun == 0)
             {
                 presunChange = PresunChange.REMOVE;
-                record.Register.Dodavatel_Odberatel = string.Empty;
+                record.Register.Dodavatel_Odberatel = null;
             }
             else if (record.Odsun > 0 && viewModel.Odsun == 0 && record.Prisun == 0)
             {
                 presunChange = PresunChange.REMOVE;
-                record.Register.Dodavatel_Odberatel = string.Empty;
+                record.Register.Dodavatel_Odberatel = null;
             }
 
             record.Prisun = viewModel.Prisun;
@@ -1263,7 +1264,8 @@ namespace WeldeTia
                 throw new ArgumentNullException("Register record view model can't be null");
             }
 
-            var record = this.db.RegisterLiahnes.Single(x => x.Register.Datum == viewModel.Datum
+            var record = this.db.RegisterLiahnes.Single(x => x.Register.CisloFarmy == viewModel.Farma.Cislo
+                                                            && x.Register.Datum == viewModel.Datum
                                                             && x.Register.Druh == (int)viewModel.Druh
                                                             && x.Register.Kategoria == (char)viewModel.Kategoria
                                                             && x.Register.Charakter == viewModel.Charakter.ToString()
@@ -1348,7 +1350,7 @@ namespace WeldeTia
                             x => x.CisloFarmy == viewModel.Farma.Cislo
                             && x.Druh == (int)viewModel.Druh
                             && x.Kategoria == (char)viewModel.Kategoria
-                            && x.Charakter == viewModel.Charakter.ToString()).AsEnumerable().Select((x, i) => new NumberedRegisterViewModel(i + 1, x));
+                            && x.Charakter == viewModel.Charakter.ToString()).AsEnumerable().OrderBy(x => x, new RegisterComparer(WeldeTia.Enums.SortOrder.DESC)).Select((x, i) => new NumberedRegisterViewModel(i + 1, x));
         }
 
         /// <summary>
@@ -1557,10 +1559,16 @@ namespace WeldeTia
                 this.db.Connection.Open();
             }
             // The restore cannot run while this connection is using the target database, so the
-            // connection moves to master for the duration and then back.
+            // connection moves to master for the duration and then back, also when it fails.
             this.db.Connection.ChangeDatabase("master");
-            restoreSource.SqlRestore(new Server(new ServerConnection(this.db.Connection as SqlConnection)));
-            this.db.Connection.ChangeDatabase(DatabaseName);
+            try
+            {
+                restoreSource.SqlRestore(new Server(new ServerConnection(this.db.Connection as SqlConnection)));
+            }
+            finally
+            {
+                this.db.Connection.ChangeDatabase(DatabaseName);
+            }
             // The old context still tracks rows and keys that the restored database no longer has,
             // and its open connection would keep the next restore from getting exclusive access.
             this.db.Dispose();

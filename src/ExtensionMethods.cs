@@ -445,6 +445,7 @@ namespace WeldeTia
                             Vyvoz = group.Sum(x => x.Vyvoz),
                             Odsun = group.Sum(x => x.Odsun),
                             Naskladnenie = group.Sum(x => x.Naskladnenie),
+                            Vyradenie = group.Sum(x => x.Vyradenie),
                             Vyliahnutie = group.Sum(x => x.Vyliahnutie),
                             Predaj = group.Sum(x => x.Predaj),
                             KonecnyStav = stavy.Item2

@@ -24,10 +24,10 @@ namespace WeldeTia
             AppendMessage(e.Message, indent, ref sb);
             AppendSource(e.Source, indent, ref sb);
             AppendInnerException(e.InnerException, 1, ref sb);
-            // The name is only precise to the second and WriteAllText overwrites, so a second
-            // exception in the same second replaces the earlier report. Underscores stand in for
-            // colons, which Windows file names cannot contain.
-            File.WriteAllText(dir + DateTime.Now.ToString("yyyy.MM.dd HH_mm_ss") + ".log", sb.ToString());
+            // The name is only precise to the second, so a second exception in the same second
+            // is appended to the earlier report. Underscores stand in for colons, which Windows
+            // file names cannot contain.
+            File.AppendAllText(dir + DateTime.Now.ToString("yyyy.MM.dd HH_mm_ss") + ".log", sb.ToString());
         }
         public static void Date(LogType type)
         {

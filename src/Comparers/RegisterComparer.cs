@@ -49,7 +49,7 @@ namespace WeldeTia.Comparers
 							result = string.Compare(x.RegCisloDO, y.RegCisloDO);
 							if (result == 0)
 							{
-								result = string.Compare(x.RegCisloDO, y.RegCisloDO);
+								result = string.Compare(x.KodKrajiny, y.KodKrajiny);
 							}
 						}
 					}

@@ -60,9 +60,7 @@ namespace WeldeTia.Converters
             var po = drzitel.PravnickaOsoba;
             if (po == null)
                 return result;
-            // Taken from the file as a whole number: a float holds an eight-digit ICO only
-            // approximately.
-            int ico = (int)token["PravnickaOsoba"]["ICO"];
+            int ico = po.ICO;
             if (!ica.Add(ico) || DatabaseUtils.Instance.SelectByID(ico) != null)
                 result.PravnickaOsoba_ID = ico;
             else

@@ -321,8 +321,8 @@ namespace WeldeTia.CustomUserControls
                     // row and the form so neither still shows it.
                     if (presunChange == PresunChange.REMOVE)
                     {
-                        originalRecord.RegCisloDO = string.Empty;
-                        CurrentRecord.RegCisloDO = string.Empty;
+                        originalRecord.RegCisloDO = null;
+                        CurrentRecord.RegCisloDO = null;
                     }
 
                     int? newerIndex = 0;

@@ -73,7 +73,7 @@ namespace WeldeTia.Farm
         [JsonObject("PravnickaOsoba")]
         public class PravnickaOsoba
         {
-            public float ICO { get; set; }
+            public int ICO { get; set; }
             public string Nazov { get; set; }
             public Adresa Adresa { get; set; }
             public FyzickaOsoba FyzickaOsoba { get; set; }

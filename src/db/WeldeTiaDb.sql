@@ -57,7 +57,6 @@ CREATE TABLE dbo.Farma (
     Licencia BIT NOT NULL DEFAULT 0
 );
 
--- Dodavatel_Odberatel has no foreign key: a removed transfer leaves an empty string there.
 CREATE TABLE dbo.Register (
     ID BIGINT IDENTITY NOT NULL PRIMARY KEY NONCLUSTERED,
     CisloFarmy VARCHAR(6) NOT NULL REFERENCES dbo.Farma (Cislo),
@@ -69,11 +68,6 @@ CREATE TABLE dbo.Register (
     KodKrajiny CHAR(2) NULL REFERENCES dbo.Krajina (Kod),
     KonecnyStav INT NOT NULL
 );
-
--- The program reads the days of one farm, druh, kategoria and charakter without ORDER BY and
--- counts on getting them newest first, in the order of this index.
-CREATE CLUSTERED INDEX IX_Register_Poradie ON dbo.Register
-    (CisloFarmy, Druh, Kategoria, Charakter, Datum DESC, Dodavatel_Odberatel, KodKrajiny);
 
 CREATE TABLE dbo.RegisterChovu (
     ID BIGINT IDENTITY NOT NULL PRIMARY KEY,

@@ -60,7 +60,6 @@ CREATE TABLE Farma (
     Licencia BIT NOT NULL DEFAULT 0
 );
 
--- Dodavatel_Odberatel has no foreign key: a removed transfer leaves an empty string there.
 CREATE TABLE Register (
     ID INTEGER PRIMARY KEY AUTOINCREMENT,
     CisloFarmy VARCHAR(6) NOT NULL REFERENCES Farma (Cislo),
@@ -72,11 +71,6 @@ CREATE TABLE Register (
     KodKrajiny CHAR(2) NULL REFERENCES Krajina (Kod),
     KonecnyStav INT NOT NULL
 );
-
--- The program reads the days of one farm, druh, kategoria and charakter without ORDER BY and
--- counts on getting them newest first, in the order of this index.
-CREATE INDEX IX_Register_Poradie ON Register
-    (CisloFarmy, Druh, Kategoria, Charakter, Datum DESC, Dodavatel_Odberatel, KodKrajiny);
 
 CREATE TABLE RegisterChovu (
     ID INTEGER PRIMARY KEY AUTOINCREMENT,

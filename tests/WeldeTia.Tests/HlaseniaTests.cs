@@ -142,13 +142,16 @@ namespace WeldeTia.Tests
             var den10 = DenLiahne(farma, 10); den10.Vyvoz = 30; den10.KodKrajiny = "AT";
             var den14 = DenLiahne(farma, 14); den14.Odsun = 20; den14.RegCisloDO = "L30002";
             var den15 = DenLiahne(farma, 15); den15.Predaj = 10;
-            foreach (var den in new[] { den2, den6, den9, den10, den14, den15 })
+            var den16 = DenLiahne(farma, 16); den16.Vyradenie = 5;
+            foreach (var den in new[] { den2, den6, den9, den10, den14, den15, den16 })
                 Pridaj(farma, den);
 
             var vm = Hlasenie(farma, 2026, 3);
             var zaznam = Assert.IsType<HlasenieLiahneRecordViewModel>(Assert.Single(vm.Records));
             var sucty = (RegisterLiahneViewModel)zaznam.Record;
-            Assert.Equal(new[] { 1000, 800, 10, 130, 20, 90 }, new[] { sucty.Naskladnenie, sucty.Vyliahnutie, sucty.Predaj, sucty.Vyvoz, sucty.Odsun, sucty.KonecnyStav });
+            Assert.Equal(new[] { 1000, 5, 800, 10, 130, 20, 85 }, new[] { sucty.Naskladnenie, sucty.Vyradenie, sucty.Vyliahnutie, sucty.Predaj, sucty.Vyvoz, sucty.Odsun, sucty.KonecnyStav });
+            // The month's movements lead from the opening count to the closing one.
+            Assert.Equal(50, sucty.PociatocnyStav);
             Assert.Equal(new[] { Tuple.Create("AT", 30), Tuple.Create("HU", 100) }, zaznam.PresunyGroup);
 
             var xml = Xml(vm);
@@ -159,12 +162,12 @@ namespace WeldeTia.Tests
             // Each further export country gets a row of its own, without the classification.
             string[] stlpce = { "CISLO_RIADKU", "DRUH_HYDINY", "POCET_INKUBATOR", "POCET_INKUBACIA", "POCET_VYLIAHNUTE", "DROBNY_PREDAJ", "EXPORT_POCET", "EXPORT_STAT" };
             Assert.Equal(2, riadky.Count);
-            Assert.Equal(new[] { "1", "1", "1000", "90", "800", "10", "30", "AT" }, Riadok(riadky[0], stlpce));
+            Assert.Equal(new[] { "1", "1", "1000", "85", "800", "10", "30", "AT" }, Riadok(riadky[0], stlpce));
             Assert.Equal(new[] { "2", "", "", "", "", "", "100", "HU" }, Riadok(riadky[1], stlpce));
 
             var pdf = Pdf(vm);
             Assert.Contains("Názovaadresaliahne:FarmaL30001", pdf);
-            Assert.Contains($"1{Klasifikacia(riadky[0])}1000908001030AT", pdf);
+            Assert.Contains($"1{Klasifikacia(riadky[0])}1000858001030AT", pdf);
             Assert.Contains($"2{Klasifikacia(riadky[0])}100HU", pdf);
         }
 

@@ -85,10 +85,16 @@ namespace WeldeTia.Tests
             Assert.Equal(85, Pridaj(farma, den11).Register.KonecnyStav);
             Assert.Equal(new[] { 95, 85, 105 }, Stavy(farma));
 
+            // Another farm's day of the same date and kind is left alone by the edit below.
+            var druha = NovaFarma("100002", 50);
+            var druhaDen10 = Den(druha, 10); druhaDen10.Uhyn = 5;
+            Pridaj(druha, druhaDen10);
+
             // Editing day 10 from -5 to -15 lowers it and both later days by 10.
             var uprava = Den(farma, 10); uprava.Uhyn = 15;
             Uprav(farma, den10, uprava);
             Assert.Equal(new[] { 85, 75, 95 }, Stavy(farma));
+            Assert.Equal(new[] { 45 }, Stavy(druha));
 
             // A day that would push a later day below zero is refused, naming that day.
             var den9 = Den(farma, 9); den9.Uhyn = 80;
@@ -135,9 +141,14 @@ namespace WeldeTia.Tests
             Pridaj(farma, den12);
             Assert.Equal(new[] { 1050, 250 }, Stavy(farma));
 
+            var druha = NovaFarma("L00002", 50);
+            var druhaDen10 = DenLiahne(druha, 10); druhaDen10.Naskladnenie = 100;
+            Pridaj(druha, druhaDen10);
+
             var uprava = DenLiahne(farma, 10); uprava.Naskladnenie = 900;
             Uprav(farma, den10, uprava);
             Assert.Equal(new[] { 950, 150 }, Stavy(farma));
+            Assert.Equal(new[] { 150 }, Stavy(druha));
         }
 
         [Fact]
