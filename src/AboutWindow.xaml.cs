@@ -22,9 +22,8 @@ namespace WeldeTia
         public AboutWindow()
         {
             appVersion = Assembly.GetExecutingAssembly().GetName().Version.ToString(2);
-            // Uses the process working directory, not the executable's folder, so the date depends
-            // on where the program was started from.
-            lastUpdateTime = new DirectoryInfo(Environment.CurrentDirectory).LastWriteTime;
+            // The program's own folder, whatever folder it was started from.
+            lastUpdateTime = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory).LastWriteTime;
 
             InitializeComponent();
 

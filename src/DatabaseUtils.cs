@@ -1308,7 +1308,16 @@ namespace WeldeTia
         public void InitRegister(IEnumerable<PocetZvieratNaFarme> animalsCount)
         {
             this.db.PocetZvieratNaFarmes.InsertAllOnSubmit(animalsCount);
-            this.db.SubmitChanges();
+            try
+            {
+                this.db.SubmitChanges();
+            }
+            catch
+            {
+                // Unqueued, or every later SubmitChanges would try the refused counts again.
+                this.ClearPendingInserts();
+                throw;
+            }
         }
 
         public PocetZvieratNaFarme GetPocetZvieratNaFarme(PocetZvieratNaFarmeViewModel viewModel)

@@ -168,7 +168,7 @@ namespace WeldeTia
                     presunTopMostNode = new FarmaNode.YearNode(model.Datum.Year, farmaNode, typeof(FarmaNode.PresunyNode));
                     presunyYears.Add(presunTopMostNode);
                 }
-                else
+                else if (!string.IsNullOrEmpty(model.Dodavatel_Odberatel))
                 {
                     presunTopMostNode = presunyYears.SingleOrDefault(x => x.Year.Value == model.Datum.Year);
                     var presunMonths = (ObservableCollection<FarmaNode.MonthNode>)presunTopMostNode.Months.Source;
@@ -322,7 +322,16 @@ namespace WeldeTia
 
         private async void AddFarma_MenuItem_Click(object sender, RoutedEventArgs e)
         {
-            await AddJsonFarma();
+            try
+            {
+                await AddJsonFarma();
+            }
+            catch (Exception ex)
+            {
+                // A file that is not a valid farms file.
+                Log.Exception(ex);
+                MessageBox.Show("Súbor s farmami nie je možné načítať. Proces zrušený.", "Pridanie farmy", MessageBoxButton.OK, MessageBoxImage.Error);
+            }
             // Reloads even after a cancel or a failed import, which also resets the busy
             // indicator.
             LoadFarmy();

@@ -55,8 +55,14 @@ namespace WeldeTia.CustomUserControls
         public PresunyPanel()
         {
             // Sprostredkovatelia stays null until this query completes, so the suggestion box
-            // starts without items.
-            DatabaseUtils.Instance.GetSprostredkovateliaAsync().ContinueWith(x => this.Sprostredkovatelia = x.Result);
+            // starts without items; a failed query is logged.
+            DatabaseUtils.Instance.GetSprostredkovateliaAsync().ContinueWith(x =>
+            {
+                if (x.IsFaulted)
+                    Log.Exception(x.Exception);
+                else
+                    this.Sprostredkovatelia = x.Result;
+            });
             this.InitializeComponent();
         }
 

@@ -343,10 +343,12 @@ namespace WeldeTia.CustomUserControls
                             SelectedFarm.UpdateNewerRecords(newerIndex.Value, updatedRecord.Register, difference);
                             if (updatedRecord is RegisterChovu && hasNewer)
                             {
-                                List<RegisterViewModel> viewRecords = Records.View.Cast<RegisterViewModel>().ToList();
+                                List<RegisterViewModel> viewRecords = Records.View.Cast<RegisterViewModel>()
+                                    .Where(x => x.Druh == originalRecord.Druh && x.Kategoria == originalRecord.Kategoria && x.Charakter == originalRecord.Charakter)
+                                    .ToList();
                                 // The view is newest first, so indexes below the edited row are
-                                // newer rows. Each of them has its KonecnyStav shifted by the
-                                // difference.
+                                // newer rows of its druh, kategória and charakter. Each of them
+                                // has its KonecnyStav shifted by the difference.
                                 for (int i = viewRecords.IndexOf(originalRecord) - 1; i >= 0; i--)
                                 {
                                     viewRecords[i].KonecnyStav += difference;
@@ -482,12 +484,18 @@ namespace WeldeTia.CustomUserControls
                 WorkInProgressBar.Instance.SetWorkInProgress(true, "Ukladám zadané hodnoty do databázy...");
                 // InitRegister runs off the UI thread. The continuation updates the bound
                 // properties on the UI thread, and setting IsRegisterInitialized switches the
-                // template to the form.
+                // template to the form; a failed save leaves the rows for another try.
                 await Task.Run(() =>
                 {
                     SelectedFarm.InitRegister(initialRegisterAnimalCounts);
                 }).ContinueWith(x =>
                 {
+                    if (x.IsFaulted)
+                    {
+                        Log.Exception(x.Exception);
+                        MessageBox.Show("Pri ukladaní údajov nastala chyba", "Inicializácia registra", MessageBoxButton.OK, MessageBoxImage.Error);
+                        return;
+                    }
                     IsRegisterInitialized = true;
                     InitPanelRows = null;
                     AnimalsCounts = new ObservableCollection<PocetZvieratNaFarmeViewModel>(initialRegisterAnimalCounts);

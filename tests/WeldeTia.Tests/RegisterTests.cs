@@ -74,6 +74,8 @@ namespace WeldeTia.Tests
         {
             var farma = NovaFarma("100001", 100);
             Assert.True(farma.IsRegisterInitialized());
+            // A count the database refuses is not left queued for the next save.
+            Assert.ThrowsAny<Exception>(() => farma.InitRegister(new[] { new PocetZvieratNaFarmeViewModel { CisloFarmy = "100001", Druh = Druh.KURY, Kategoria = Kategoria.MASOVA_LINIA, Charakter = CharakterChovu.ODCHOV, Pocet = 1 } }));
 
             var den10 = Den(farma, 10); den10.Uhyn = 5;
             Assert.Equal(95, Pridaj(farma, den10).Register.KonecnyStav);
