@@ -41,6 +41,7 @@ namespace WeldeTia.PDF
             var baseFont = BaseFont.CreateFont(BaseFont.HELVETICA, BaseFont.CP1250, BaseFont.NOT_EMBEDDED);
             var baseFontBold = BaseFont.CreateFont(BaseFont.HELVETICA_BOLD, BaseFont.CP1250, BaseFont.NOT_EMBEDDED);
 
+            cb.BeginText();
             cb.SetFontAndSize(baseFontBold, 16);
             cb.ShowTextAligned(PdfContentByte.ALIGN_LEFT, "CEHZ", 20, 570, 0);
 
@@ -53,6 +54,7 @@ namespace WeldeTia.PDF
 				cb.ShowTextAligned(PdfContentByte.ALIGN_CENTER, "Hlásenie zmien v počte hydiny a bežcov", 421, 570, 0);
             cb.SetFontAndSize(baseFont, 12);
             cb.ShowTextAligned(PdfContentByte.ALIGN_LEFT, farma.IsLiahen() ? "Názov a adresa liahne:" : "Názov a adresa chovu:", 20, 530, 0);
+            cb.EndText();
 
 
 			PdfPTable cisloTable = new PdfPTable(7);
@@ -67,8 +69,8 @@ namespace WeldeTia.PDF
 			PdfPCell cisloCell = new PdfPCell()
 			{
 				Phrase = new Phrase(string.Format("Registračné číslo {0}:", farma.IsLiahen() ? "liahne" : "chovu"), new Font(baseFont)),
-				HorizontalAlignment = PdfPCell.ALIGN_MIDDLE,
-				VerticalAlignment = PdfPCell.ALIGN_CENTER,
+				HorizontalAlignment = PdfPCell.ALIGN_CENTER,
+				VerticalAlignment = PdfPCell.ALIGN_MIDDLE,
 				BorderWidth = 2f,
 				BackgroundColor = BaseColor.Orange,
 				PaddingTop = 5f,
@@ -243,8 +245,10 @@ namespace WeldeTia.PDF
 
 
 			BaseFont bf = BaseFont.CreateFont(BaseFont.HELVETICA, BaseFont.CP1250, BaseFont.NOT_EMBEDDED);
+			cb.BeginText();
 			cb.SetFontAndSize(bf, 10);
 			cb.ShowTextAligned(PdfContentByte.ALIGN_LEFT, "* Podľa číselníka druhov a kategórií hydiny a bežcov pre potreby centrálnej evidencie hydiny a bežcov", 20, 10, 0);
+			cb.EndText();
 			
             #endregion
         }

@@ -439,8 +439,6 @@ namespace WeldeTia.PDF
                     doc.NewPage();
                     rowCounter = 1;
                 }
-
-                rowCounter += 1;
             }
         }
 

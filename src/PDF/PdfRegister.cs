@@ -115,6 +115,7 @@ namespace WeldeTia.PDF
 
             Font fontForRegistrationNumberCell = new Font(BaseFont.CreateFont(BaseFont.HELVETICA_BOLD, BaseFont.CP1250, false), 14);       // Timesbold nemá latin-2, preto Helvetica bold
 
+            pdfWriter.DirectContent.BeginText();
             pdfWriter.DirectContent.SetFontAndSize(BaseFont.CreateFont(BaseFont.TIMES_BOLD, BaseFont.CP1250, false), 14);
             pdfWriter.DirectContent.SetColorStroke(BaseColor.Blue);
 
@@ -127,9 +128,11 @@ namespace WeldeTia.PDF
             // A4.Width / 4 = 148.75 puts the title in the lower quarter of the landscape cover
             // page.
             pdfWriter.DirectContent.ShowTextAligned(Element.ALIGN_CENTER, farma.IsLiahen() ? titleLiahne : titleChov, PageSize.A4.Rotate().Width / 2, PageSize.A4.Width / 4, 0);
+            pdfWriter.DirectContent.EndText();
 
             doc.NewPage();
 
+            pdfWriter.DirectContent.BeginText();
             pdfWriter.DirectContent.SetFontAndSize(bfTitle, 18);
             pdfWriter.DirectContent.ShowTextAligned(Element.ALIGN_CENTER, farma.IsLiahen() ? titleLiahne : titleChov, PageSize.A4.Rotate().Width / 2, doc.GetTop(10), 0);
             pdfWriter.DirectContent.SetFontAndSize(bfTimesRoman, 12);
@@ -137,6 +140,7 @@ namespace WeldeTia.PDF
             pdfWriter.DirectContent.ShowTextAligned(Element.ALIGN_LEFT, "Od mesiac/roku: " + startDate.ToString("MM.yyyy"), PageSize.A4.Rotate().Width / 4, PageSize.A4.Rotate().Height - 60, 0);
             // Right-aligned at 3/4 of the width, i.e. ending at x = 631.5.
             pdfWriter.DirectContent.ShowTextAligned(Element.ALIGN_RIGHT, "Poradové číslo zošita: ", PageSize.A4.Rotate().Width / 2 + PageSize.A4.Rotate().Width / 4, PageSize.A4.Rotate().Height - 60, 0);
+            pdfWriter.DirectContent.EndText();
 
             PdfPTable registrationNumberTable = new PdfPTable(7);                       // Tabuľka pre registračné číslo hydiny
             float[] registrationNumberTableWidths = new float[] { 181f, 20f, 20f, 20f, 20f, 20f, 20f };
@@ -158,6 +162,7 @@ namespace WeldeTia.PDF
             // table is centred: 271 + 301 / 2 = 421.5.
             registrationNumberTable.WriteSelectedRows(0, 1, 271, 500, pdfWriter.DirectContent);
 
+            pdfWriter.DirectContent.BeginText();
             pdfWriter.DirectContent.SetFontAndSize(bfTimesRoman, 12);
             // Labels are 90 pt apart (440, 350, 260, 170); each value below is printed 20 pt under
             // its label.
@@ -169,6 +174,7 @@ namespace WeldeTia.PDF
             pdfWriter.DirectContent.ShowTextAligned(Element.ALIGN_LEFT, "Telefónne číslo: ", PageSize.A4.Rotate().Width / 4, 80, 0);
             pdfWriter.DirectContent.ShowTextAligned(Element.ALIGN_LEFT, "číslo faxu:", PageSize.A4.Rotate().Width / 4 + 120, 80, 0);
             pdfWriter.DirectContent.ShowTextAligned(Element.ALIGN_LEFT, "e-mailová adresa:", PageSize.A4.Rotate().Width / 4 + 240, 80, 0);
+            pdfWriter.DirectContent.EndText();
 
             pdfWriter.DirectContent.SetFontAndSize(bfTimesRomanForTable, 14);
             ColumnText.ShowTextAligned(pdfWriter.DirectContent, Element.ALIGN_LEFT, new Phrase(farma.Nazov), (float)PageSize.A4.Rotate().Width / 4, 420, 0);
@@ -177,8 +183,8 @@ namespace WeldeTia.PDF
             ColumnText.ShowTextAligned(pdfWriter.DirectContent, Element.ALIGN_LEFT, new Phrase(farma.Drzitel?.Adresa?.ToAppendedString()), (float)PageSize.A4.Rotate().Width / 4, 150, 0);
             // Falls back to Mobil only when Telefon is null, not when it is an empty string.
             ColumnText.ShowTextAligned(pdfWriter.DirectContent, Element.ALIGN_LEFT, new Phrase(farma.Kontakt?.Telefon ?? farma.Kontakt?.Mobil), (float)PageSize.A4.Rotate().Width / 4, 60, 0);
-            ColumnText.ShowTextAligned(pdfWriter.DirectContent, Element.ALIGN_LEFT, new Phrase(farma.Kontakt?.Fax), PageSize.A4.Rotate().Width / 4 + 80, 60, 0);
-            ColumnText.ShowTextAligned(pdfWriter.DirectContent, Element.ALIGN_LEFT, new Phrase(farma.Kontakt?.Email), PageSize.A4.Rotate().Width / 4 + 160, 60, 0);
+            ColumnText.ShowTextAligned(pdfWriter.DirectContent, Element.ALIGN_LEFT, new Phrase(farma.Kontakt?.Fax), PageSize.A4.Rotate().Width / 4 + 120, 60, 0);
+            ColumnText.ShowTextAligned(pdfWriter.DirectContent, Element.ALIGN_LEFT, new Phrase(farma.Kontakt?.Email), PageSize.A4.Rotate().Width / 4 + 240, 60, 0);
 
             // Starts page 3, the first register page.
             doc.NewPage();
@@ -197,6 +203,7 @@ namespace WeldeTia.PDF
                 Paragraph para = new Paragraph("Register prevádzkovateľa liahne č.: " + farma.Cislo, new Font(BaseFont.CreateFont(BaseFont.HELVETICA_BOLD, BaseFont.CP1250, false), 14)) { SpacingAfter = 50, Alignment = Element.ALIGN_CENTER };
                 doc.Add(para);
 
+                pdfWriter.DirectContent.BeginText();
                 pdfWriter.DirectContent.SetFontAndSize(headerFont.BaseFont, 8);
                 // Footnote for the asterisk in the "Druh a kategória *" header, at 20 pt from the
                 // bottom edge.
@@ -205,6 +212,7 @@ namespace WeldeTia.PDF
                 // The label is right-aligned to end at x = 266.77, where the box starts. y is 8 pt
                 // below the box top so the text sits beside the box.
                 pdfWriter.DirectContent.ShowTextAligned(Element.ALIGN_RIGHT, "Mesiac:  ", 266.77f, doc.GetTop(0) - 58, 0);        // Text before 1st box
+                pdfWriter.DirectContent.EndText();
                 PdfPTable monthTable = new PdfPTable(new float[] { 50.125f });            // Box for N to fill the month number
                 // With a single column only TotalWidth decides the box width.
                 monthTable.TotalWidth = 61.69f;                                           // Must be 50.125f * 1.23065002043
@@ -215,13 +223,17 @@ namespace WeldeTia.PDF
                 monthTable.WriteSelectedRows(0, 1, 266.77f, doc.GetTop(0) - 50, pdfWriter.DirectContent);
 
                 // Rovnake ako to horné čo som robil ale s iným textom
+                pdfWriter.DirectContent.BeginText();
                 pdfWriter.DirectContent.ShowTextAligned(Element.ALIGN_RIGHT, "Rok:  ", 390.15f, doc.GetTop(0) - 58, 0);       // Text before 2nd box
+                pdfWriter.DirectContent.EndText();
 
                 PdfPTable yearTable = new PdfPTable(new float[] { 50.125f }) { TotalWidth = 61.69f };
                 yearTable.AddCell(new PdfPCell(new Phrase(startDate.ToString("yyyy"), headerFont)) { HorizontalAlignment = 0, VerticalAlignment = 1 });
                 yearTable.WriteSelectedRows(0, 1, 390.15f, doc.GetTop(0) - 50, pdfWriter.DirectContent);
 
+                pdfWriter.DirectContent.BeginText();
                 pdfWriter.DirectContent.ShowTextAligned(Element.ALIGN_RIGHT, "Strana:  ", 760.3f, doc.GetTop(0) - 58, 0);
+                pdfWriter.DirectContent.EndText();
 
                 PdfPTable pageCountTable = new PdfPTable(new float[] { 50.125f }) { TotalWidth = 61.69f };
                 // The two front pages are subtracted, so the first register page shows 1.
@@ -315,23 +327,29 @@ namespace WeldeTia.PDF
                 Paragraph para = new Paragraph("Register hydiny a bežcov v chove č.: " + farma.Cislo, new Font(BaseFont.CreateFont(BaseFont.HELVETICA_BOLD, BaseFont.CP1250, false), 14)) { SpacingAfter = 50, Alignment = Element.ALIGN_CENTER };
                 doc.Add(para);
 
+                pdfWriter.DirectContent.BeginText();
                 pdfWriter.DirectContent.SetFontAndSize(headerFont.BaseFont, 8);
                 pdfWriter.DirectContent.ShowTextAligned(0, "* Podľa číselníka druhov a kategórií hydiny a bežcov pre potreby centrálnej evidencie hydiny a bežcov.", doc.GetLeft(0), 20, 0);
 
                 // Date fields
                 pdfWriter.DirectContent.ShowTextAligned(Element.ALIGN_RIGHT, "Mesiac:  ", 220.5f, doc.GetTop(0) - 58, 0);
+                pdfWriter.DirectContent.EndText();
                 // The year box starts at 220.5 + 2 × 50.125 = 320.75, one box width after the
                 // month box ends.
                 PdfPTable monthTable = new PdfPTable(new float[] { 50.125f }) { TotalWidth = 50.125f };   // TotalWidth = celkova sirka stlpcov spolu
                 monthTable.AddCell(new PdfPCell(new Phrase(startDate.ToString("MM"), headerFont)) { HorizontalAlignment = Element.ALIGN_LEFT, VerticalAlignment = 1 });
                 monthTable.WriteSelectedRows(0, 1, 220.5f, doc.GetTop(0) - 50, pdfWriter.DirectContent);
 
+                pdfWriter.DirectContent.BeginText();
                 pdfWriter.DirectContent.ShowTextAligned(Element.ALIGN_RIGHT, "Rok:  ", 320.75f, doc.GetTop(0) - 58, 0);
+                pdfWriter.DirectContent.EndText();
                 PdfPTable yearTable = new PdfPTable(new float[] { 50.125f }) { TotalWidth = 50.125f };
                 yearTable.AddCell(new PdfPCell(new Phrase(startDate.ToString("yyyy"), headerFont)) { HorizontalAlignment = 0, VerticalAlignment = 1 });
                 yearTable.WriteSelectedRows(0, 1, 320.75f, doc.GetTop(0) - 50, pdfWriter.DirectContent);
 
+                pdfWriter.DirectContent.BeginText();
                 pdfWriter.DirectContent.ShowTextAligned(Element.ALIGN_RIGHT, "Strana:  ", 721.75f, doc.GetTop(0) - 58, 0);
+                pdfWriter.DirectContent.EndText();
                 PdfPTable pageCountTable = new PdfPTable(new float[] { 50.125f }) { TotalWidth = 50.125f };
                 pageCountTable.AddCell(new PdfPCell(new Phrase((pdfWriter.CurrentPageNumber - 2).ToString(), headerFont)) { HorizontalAlignment = 0, VerticalAlignment = 1 });
                 pageCountTable.WriteSelectedRows(0, 1, 721.75f, doc.GetTop(0) - 50, pdfWriter.DirectContent);

@@ -20,10 +20,12 @@ namespace WeldeTia.PDF
         {
             base.OnStartPage(writer, document);
 
+            writer.DirectContent.BeginText();
             writer.DirectContent.SetFontAndSize(BaseFont.CreateFont(BaseFont.HELVETICA, BaseFont.CP1250, false), 16);
             writer.DirectContent.ShowTextAligned(Element.ALIGN_LEFT, "CEHZ", document.GetLeft(0), document.GetTop(0), 0);
             writer.DirectContent.ShowTextAligned(Element.ALIGN_CENTER, "Doklad o premiestnení hydiny a bežcov", document.GetRight(0) / 2, document.GetTop(0), 0);
             writer.DirectContent.ShowTextAligned(Element.ALIGN_RIGHT, "List č.: " + writer.CurrentPageNumber, document.GetRight(0), document.GetTop(0), 0);
+            writer.DirectContent.EndText();
 
             // The frame's top edge sits 30 points below the page top. A page 842 points high puts
             // it at 812. The bottom edge stays fixed at 555 whatever the page size.
@@ -59,10 +61,12 @@ namespace WeldeTia.PDF
             }
 
             var bf = BaseFont.CreateFont(BaseFont.HELVETICA, BaseFont.CP1250, false);
+            writer.DirectContent.BeginText();
             writer.DirectContent.SetFontAndSize(bf, 10);
             // The footnote is drawn at y = 10, below the frame, on every page. It is the target of
             // the asterisks in the document body.
             writer.DirectContent.ShowTextAligned(Element.ALIGN_LEFT, "* Podľa číselníka druhov a kategórií hydiny a bežcov pre potreby centrálnej evidencie hydiny a bežcov", 20, 10, 0);
+            writer.DirectContent.EndText();
         }
     }
 }

@@ -44,12 +44,12 @@ namespace WeldeTia.XML
                     HlasenieLiahneRecordViewModel recordVm = enumerator.Current as HlasenieLiahneRecordViewModel;
                     XmlHlasenieLiahenRiadok xmlRecord = recordVm == null ? new XmlHlasenieLiahenRiadok(0, string.Empty) { ExportPocet = string.Empty } : new XmlHlasenieLiahenRiadok(recordVm);
                     // The increment runs before the modulo, so numbering starts at 1, and a count
-                    // divisible by 15 maps to 1. For example, the 14th row gets 14 and the 15th
+                    // divisible by 15 maps to 15. For example, the 15th row gets 15 and the 16th
                     // gets 1.
-                    xmlRecord.Riadok = ++currentRiadok % 15 == 0 ? 1 : currentRiadok % 15;
-                    // currentStrana starts at 0 and is incremented when currentRiadok is 1, so the
-                    // first row is on page 1.
-                    xmlRecord.Strana = currentRiadok == 1 ? ++currentStrana : currentStrana;
+                    xmlRecord.Riadok = ++currentRiadok % 15 == 0 ? 15 : currentRiadok % 15;
+                    // currentStrana starts at 0 and is incremented when Riadok is 1, so the first
+                    // row is on page 1 and the 16th on page 2.
+                    xmlRecord.Strana = xmlRecord.Riadok == 1 ? ++currentStrana : currentStrana;
 
                     Riadky.Add(xmlRecord);
 
@@ -64,8 +64,8 @@ namespace WeldeTia.XML
                         foreach (Tuple<string, int> rowPresun in recordVm.PresunyGroup.Skip(1))
                         {
                             XmlHlasenieLiahenRiadok xmlPresunRecord = new XmlHlasenieLiahenRiadok(rowPresun.Item2, rowPresun.Item1);
-                            xmlPresunRecord.Riadok = ++currentRiadok % 15 == 0 ? 1 : currentRiadok % 15;
-                            xmlPresunRecord.Strana = currentRiadok == 1 ? ++currentStrana : currentStrana;
+                            xmlPresunRecord.Riadok = ++currentRiadok % 15 == 0 ? 15 : currentRiadok % 15;
+                            xmlPresunRecord.Strana = xmlPresunRecord.Riadok == 1 ? ++currentStrana : currentStrana;
 
                             Riadky.Add(xmlPresunRecord);
                         }
@@ -78,8 +78,8 @@ namespace WeldeTia.XML
                 {
                     HlasenieChovuRecordViewModel recordVm = enumerator.Current as HlasenieChovuRecordViewModel;
                     XmlHlasenieChovRiadok xmlRecord = recordVm == null ? new XmlHlasenieChovRiadok() : new XmlHlasenieChovRiadok(recordVm);
-                    xmlRecord.Riadok = ++currentRiadok % 15 == 0 ? 1 : currentRiadok % 15;
-                    xmlRecord.Strana = currentRiadok == 1 ? ++currentStrana : currentStrana;
+                    xmlRecord.Riadok = ++currentRiadok % 15 == 0 ? 15 : currentRiadok % 15;
+                    xmlRecord.Strana = xmlRecord.Riadok == 1 ? ++currentStrana : currentStrana;
 
                     Riadky.Add(xmlRecord);
                     if (recordVm == null) break;
@@ -124,8 +124,8 @@ namespace WeldeTia.XML
                         foreach (var rowIE in result.Skip(1))
                         {
                             XmlHlasenieChovRiadok xmlPresunRecord = new XmlHlasenieChovRiadok(recordVm.Record.Druh.ToString(), recordVm.Record.Kategoria.ToString(), recordVm.Record.Charakter.ToString(), rowIE);
-                            xmlPresunRecord.Riadok = ++currentRiadok % 15 == 0 ? 1 : currentRiadok % 15;
-                            xmlPresunRecord.Strana = currentRiadok == 1 ? ++currentStrana : currentStrana;
+                            xmlPresunRecord.Riadok = ++currentRiadok % 15 == 0 ? 15 : currentRiadok % 15;
+                            xmlPresunRecord.Strana = xmlPresunRecord.Riadok == 1 ? ++currentStrana : currentStrana;
 
                             Riadky.Add(xmlPresunRecord);
                         }
@@ -179,8 +179,8 @@ namespace WeldeTia.XML
             do
             {
                 XmlPresunRiadok xmlViewModel = new XmlPresunRiadok(enumerator.Current, presunType);
-                xmlViewModel.Riadok = ++currentRiadok % 15 == 0 ? 1 : currentRiadok % 15;
-                xmlViewModel.Strana = currentRiadok == 1 ? ++currentStrana : currentStrana;
+                xmlViewModel.Riadok = ++currentRiadok % 15 == 0 ? 15 : currentRiadok % 15;
+                xmlViewModel.Strana = xmlViewModel.Riadok == 1 ? ++currentStrana : currentStrana;
 
                 Riadky.Add(xmlViewModel);
             } while (enumerator.MoveNext());
@@ -233,14 +233,14 @@ namespace WeldeTia.XML
 
             // Built for the runtime header type so that the farm or move element names of the
             // derived class are used.
-            XmlSerializer headerSerializer = new XmlSerializer(Hlavicka.GetType(), new XmlRootAttribute("HLAVICKA"));
+            XmlSerializer headerSerializer = GetSerializer(Hlavicka.GetType(), "HLAVICKA");
             headerSerializer.Serialize(writer, Hlavicka, ns);
 
             writer.WriteStartElement("RIADKY");
 
             // One serializer from the first row's type serves every row, so all rows must share
             // that type. Riadky must not be empty, or First throws.
-            XmlSerializer recordSerializer = new XmlSerializer(Riadky.First().GetType(), new XmlRootAttribute("RIADOK"));
+            XmlSerializer recordSerializer = GetSerializer(Riadky.First().GetType(), "RIADOK");
             foreach (XmlRiadok row in Riadky)
             {
                 recordSerializer.Serialize(writer, row, ns);
@@ -248,6 +248,22 @@ namespace WeldeTia.XML
 
             writer.WriteEndElement();
         }
+
+        /// <summary>
+        /// A serializer built with a root attribute generates an assembly of its own that is never
+        /// unloaded, so one is built per type and kept.
+        /// </summary>
+        private static XmlSerializer GetSerializer(Type type, string root)
+        {
+            if (!serializers.TryGetValue(type, out XmlSerializer serializer))
+            {
+                serializer = new XmlSerializer(type, new XmlRootAttribute(root));
+                serializers.Add(type, serializer);
+            }
+            return serializer;
+        }
+
+        private static readonly Dictionary<Type, XmlSerializer> serializers = new Dictionary<Type, XmlSerializer>();
 
         /// <summary>
         /// Constant report kind, also embedded in Kod.

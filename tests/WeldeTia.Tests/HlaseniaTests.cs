@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -6,6 +7,7 @@ using System.Text;
 using System.Xml;
 using System.Xml.Linq;
 using System.Xml.Serialization;
+using iTextSharp.text.pdf;
 using WeldeTia.db;
 using WeldeTia.Enums;
 using WeldeTia.PDF;
@@ -66,11 +68,36 @@ namespace WeldeTia.Tests
         {
             string subor = Path.GetTempFileName();
             new PdfHlasenie(subor, vm);
+            TextVBlokoch(subor);
             var pdftotext = Process.Start(new ProcessStartInfo("pdftotext", $"-layout \"{subor}\" -") { UseShellExecute = false, RedirectStandardOutput = true });
             string text = pdftotext.StandardOutput.ReadToEnd();
             pdftotext.WaitForExit();
             File.Delete(subor);
             return text.Split('\n').Select(x => string.Concat(x.Where(c => !char.IsWhiteSpace(c)))).ToArray();
+        }
+
+        /// <summary>
+        /// Every text operator of every page stands inside a BT/ET text object, or viewers may
+        /// drop the text.
+        /// </summary>
+        internal static void TextVBlokoch(string subor)
+        {
+            var reader = new PdfReader(subor);
+            for (int strana = 1; strana <= reader.NumberOfPages; strana++)
+            {
+                var parser = new PdfContentParser(new PrTokeniser(reader.GetPageContent(strana)));
+                var operandy = new List<PdfObject>();
+                bool vBloku = false;
+                while (parser.Parse(operandy).Count > 0)
+                {
+                    string op = operandy.Last().ToString();
+                    if (op == "BT" || op == "ET")
+                        vBloku = op == "BT";
+                    else if (op == "Tj" || op == "TJ" || op == "Tm" || op == "Td")
+                        Assert.True(vBloku, $"{op} mimo BT/ET na strane {strana}");
+                }
+            }
+            reader.Close();
         }
 
         [Fact]

@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Xml;
@@ -64,11 +66,22 @@ namespace WeldeTia.Tests
 
         static string PdfText(string file)
         {
+            HlaseniaTests.TextVBlokoch(file);
             var p = Process.Start(new ProcessStartInfo("pdftotext", $"-layout \"{file}\" -") { UseShellExecute = false, RedirectStandardOutput = true });
             string text = p.StandardOutput.ReadToEnd();
             p.WaitForExit();
             File.Delete(file);
             return Regex.Replace(text, @"\s+", " ");
+        }
+
+        /// <summary>The words of one page with their left edges, as pdftotext -bbox gives them.</summary>
+        static List<Tuple<string, double>> Slova(string file, int strana)
+        {
+            var p = Process.Start(new ProcessStartInfo("pdftotext", $"-bbox -f {strana} -l {strana} \"{file}\" -") { UseShellExecute = false, RedirectStandardOutput = true });
+            string html = p.StandardOutput.ReadToEnd();
+            p.WaitForExit();
+            return Regex.Matches(html, "<word xMin=\"([0-9.]+)\"[^>]*>([^<]*)</word>").Cast<Match>()
+                .Select(m => Tuple.Create(WebUtility.HtmlDecode(m.Groups[2].Value), double.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture))).ToList();
         }
 
         [Fact]
@@ -137,9 +150,43 @@ namespace WeldeTia.Tests
             Assert.Throws<ArgumentException>(() => new PdfPresun(file, presuny, PresunType.ODSUN, false));
 
             // Vytvoriť PDF: the shown days oldest first, with opening and closing counts.
-            new PdfRegister(file, "500021".GetFarma().GetRegisterRecordsVM(2026, 3).OrderBy(x => x.Datum).ToList());
+            var farma = "500021".GetFarma();
+            farma.Kontakt = new Kontakt { Telefon = "041111", Fax = "041222", Email = "chov@farma.sk" };
+            DatabaseUtils.Instance.SubmitChanges();
+            new PdfRegister(file, farma.GetRegisterRecordsVM(2026, 3).OrderBy(x => x.Datum).ToList());
+            // The second page's contacts stand under their labels.
+            var slova = Slova(file, 2);
+            double X(string slovo, string dalsie = null) => slova.Where((x, i) => x.Item1 == slovo && (dalsie == null || slova[i + 1].Item1 == dalsie)).Single().Item2;
+            Assert.InRange(X("041222") - X("číslo", "faxu:"), -1, 1);
+            Assert.InRange(X("chov@farma.sk") - X("e-mailová"), -1, 1);
             Assert.Matches("Register hydiny a bežcov v chove č.: 500021 Mesiac: 03 Rok: 2026 .*" +
                 " 1 1 M 04 05.03.26 100 0 0 0 0 0 0 30 500022 70 2 1 M 04 06.03.26 70 0 0 0 0 0 20 0 500023 90 3 1 M 04 07.03.26 90 1 0 0 0 0 0 0 89 4 ", PdfText(file));
+        }
+
+        /// <summary>
+        /// More transfers than one sheet holds go on further sheets, each numbering its rows from
+        /// 1: 15 rows a sheet in the XML, 25 in the PDF.
+        /// </summary>
+        [Fact]
+        public void ManyTransfersFillFurtherSheets()
+        {
+            var farma = RegisterTests.NovaFarma("500031", 100);
+            Partner("500032");
+            for (int den = 1; den <= 26; den++)
+            {
+                var odsun = RegisterTests.Den(farma, den); odsun.Odsun = 1; odsun.RegCisloDO = "500032";
+                RegisterTests.Pridaj(farma, odsun);
+            }
+            var presuny = farma.GetPresunyViewModel(2026, 3).OrderBy(x => x.Register.Datum).ToList();
+
+            var riadky = Xml(new XmlRootObject(presuny, PresunType.ODSUN, false)).Root.Element("RIADKY").Elements("RIADOK").ToList();
+            Assert.Equal(Enumerable.Range(1, 15).Concat(Enumerable.Range(1, 11)).Select(x => x.ToString()), riadky.Select(x => x.Element("CISLO_RIADKU").Value));
+            Assert.Equal(Enumerable.Repeat("1", 15).Concat(Enumerable.Repeat("2", 11)), riadky.Select(x => x.Element("LIST").Value));
+
+            string file = Path.GetTempFileName();
+            new PdfPresun(file, presuny, PresunType.ODSUN, false);
+            // The 26th transfer is the first row of the second sheet, which ends with row 25.
+            Assert.Matches("List č.: 2 .* 1 2 6 0 3 2 6 1 1 M 0 4 2 3 .* 24 25 ", PdfText(file));
         }
     }
 }
