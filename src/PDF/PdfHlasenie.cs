@@ -127,38 +127,38 @@ namespace WeldeTia.PDF
                     // zero there shows a single 0 in cell 18.
                     if ((record.Record as RegisterLiahneViewModel).Naskladnenie > 0)
                     {
-                        string val = (record.Record as RegisterLiahneViewModel).Naskladnenie.ToString();
+                        string naskladnenie = (record.Record as RegisterLiahneViewModel).Naskladnenie.ToString();
                         // Digits are right-aligned so the last one sits in cell 11, the end of
                         // column E (cells 5–11). Example: 345 fills cells 9, 10 and 11. A value
                         // longer than seven digits starts left of column E.
-                        iCell = (12 - val.Length);
-                        for (int cell = 0; cell < val.Length; cell++)
+                        iCell = (12 - naskladnenie.Length);
+                        for (int cell = 0; cell < naskladnenie.Length; cell++)
                         {
-                            recordRowCells[iCell + cell].Phrase = new Phrase(val[cell].ToString(), dataFont);
+                            recordRowCells[iCell + cell].Phrase = new Phrase(naskladnenie[cell].ToString(), dataFont);
                         }
                     }
-                    string val2 = record.Record.KonecnyStav.ToString();
-                    iCell = (19 - val2.Length);
-                    for (int cell = 0; cell < val2.Length; cell++)
+                    string konecnyStav = record.Record.KonecnyStav.ToString();
+                    iCell = (19 - konecnyStav.Length);
+                    for (int cell = 0; cell < konecnyStav.Length; cell++)
                     {
-                        recordRowCells[iCell + cell].Phrase = new Phrase(val2[cell].ToString(), dataFont);
+                        recordRowCells[iCell + cell].Phrase = new Phrase(konecnyStav[cell].ToString(), dataFont);
                     }
                     if ((record.Record as RegisterLiahneViewModel).Vyliahnutie > 0)
                     {
-                        string val4 = (record.Record as RegisterLiahneViewModel).Vyliahnutie.ToString();
-                        iCell = (26 - val4.Length);
-                        for (int cell = 0; cell < val4.Length; cell++)
+                        string vyliahnutie = (record.Record as RegisterLiahneViewModel).Vyliahnutie.ToString();
+                        iCell = (26 - vyliahnutie.Length);
+                        for (int cell = 0; cell < vyliahnutie.Length; cell++)
                         {
-                            recordRowCells[iCell + cell].Phrase = new Phrase(val4[cell].ToString(), dataFont);
+                            recordRowCells[iCell + cell].Phrase = new Phrase(vyliahnutie[cell].ToString(), dataFont);
                         }
                     }
                     if ((record.Record as RegisterLiahneViewModel).Predaj > 0)
                     {
-                        string val5 = (record.Record as RegisterLiahneViewModel).Predaj.ToString();
-                        iCell = (33 - val5.Length);
-                        for (int cell = 0; cell < val5.Length; cell++)
+                        string predaj = (record.Record as RegisterLiahneViewModel).Predaj.ToString();
+                        iCell = (33 - predaj.Length);
+                        for (int cell = 0; cell < predaj.Length; cell++)
                         {
-                            recordRowCells[iCell + cell].Phrase = new Phrase(val5[cell].ToString(), dataFont);
+                            recordRowCells[iCell + cell].Phrase = new Phrase(predaj[cell].ToString(), dataFont);
                         }
                     }
                     // Each transfer gets its own row, and the first shares the row with the
@@ -171,11 +171,11 @@ namespace WeldeTia.PDF
                     {
                         foreach (Tuple<string, int> presun in record.PresunyGroup)
                         {
-                            string val6 = presun.Item2.ToString();
-                            iCell = (39 - val6.Length);
-                            for (int cell = 0; cell < val6.Length; cell++)
+                            string vyvozPocet = presun.Item2.ToString();
+                            iCell = (39 - vyvozPocet.Length);
+                            for (int cell = 0; cell < vyvozPocet.Length; cell++)
                             {
-                                recordRowCells[iCell + cell].Phrase = new Phrase(val6[cell].ToString(), dataFont);
+                                recordRowCells[iCell + cell].Phrase = new Phrase(vyvozPocet[cell].ToString(), dataFont);
                             }
                             // Item1 is the country code and needs at least two characters. Its
                             // first two go into the two cells of column J.
@@ -279,37 +279,37 @@ namespace WeldeTia.PDF
 
                     // Every farm value is printed even when zero, which shows a single 0 in the
                     // last cell of its column. PociatocnyStav must have a value here.
-                    string val = record.PociatocnyStav.Value.ToString();
-                    iCell = (12 - val.Length);
-                    for (int cell = 0; cell < val.Length; cell++)
+                    string pociatocnyStav = record.PociatocnyStav.Value.ToString();
+                    iCell = (12 - pociatocnyStav.Length);
+                    for (int cell = 0; cell < pociatocnyStav.Length; cell++)
                     {
-                        recordRowCells[iCell + cell].Phrase = new Phrase(val[cell].ToString(), dataFont);
+                        recordRowCells[iCell + cell].Phrase = new Phrase(pociatocnyStav[cell].ToString(), dataFont);
                     }
-                    string val2 = (record.Record as RegisterChovuViewModel).Uhyn.ToString();
+                    string uhyn = (record.Record as RegisterChovuViewModel).Uhyn.ToString();
                     // Column F is cells 12–17. Example: 12 fills cells 16 and 17.
-                    iCell = (18 - val2.Length);
-                    for (int cell = 0; cell < val2.Length; cell++)
+                    iCell = (18 - uhyn.Length);
+                    for (int cell = 0; cell < uhyn.Length; cell++)
                     {
-                        recordRowCells[iCell + cell].Phrase = new Phrase(val2[cell].ToString(), dataFont);
+                        recordRowCells[iCell + cell].Phrase = new Phrase(uhyn[cell].ToString(), dataFont);
                     }
-                    string val3 = (record.Record as RegisterChovuViewModel).Strata.ToString();
-                    iCell = (23 - val3.Length);
-                    for (int cell = 0; cell < val3.Length; cell++)
+                    string strata = (record.Record as RegisterChovuViewModel).Strata.ToString();
+                    iCell = (23 - strata.Length);
+                    for (int cell = 0; cell < strata.Length; cell++)
                     {
-                        recordRowCells[iCell + cell].Phrase = new Phrase(val3[cell].ToString(), dataFont);
+                        recordRowCells[iCell + cell].Phrase = new Phrase(strata[cell].ToString(), dataFont);
                     }
-                    string val4 = (record.Record as RegisterChovuViewModel).DrobnyPredaj.ToString();
-                    iCell = (28 - val4.Length);
-                    for (int cell = 0; cell < val4.Length; cell++)
+                    string drobnyPredaj = (record.Record as RegisterChovuViewModel).DrobnyPredaj.ToString();
+                    iCell = (28 - drobnyPredaj.Length);
+                    for (int cell = 0; cell < drobnyPredaj.Length; cell++)
                     {
-                        recordRowCells[iCell + cell].Phrase = new Phrase(val4[cell].ToString(), dataFont);
+                        recordRowCells[iCell + cell].Phrase = new Phrase(drobnyPredaj[cell].ToString(), dataFont);
                     }
-                    string val5 = record.Record.KonecnyStav.ToString();
+                    string konecnyStav = record.Record.KonecnyStav.ToString();
                     // Column M ends at cell 50, the last cell of the table.
-                    iCell = (51 - val5.Length);
-                    for (int cell = 0; cell < val5.Length; cell++)
+                    iCell = (51 - konecnyStav.Length);
+                    for (int cell = 0; cell < konecnyStav.Length; cell++)
                     {
-                        recordRowCells[iCell + cell].Phrase = new Phrase(val5[cell].ToString(), dataFont);
+                        recordRowCells[iCell + cell].Phrase = new Phrase(konecnyStav[cell].ToString(), dataFont);
                     }
                     if (record.PresunyGroup.Count() == 0)
                     {
@@ -355,14 +355,14 @@ namespace WeldeTia.PDF
                             // of the row stays blank.
                             if (row.Vyvoz > 0)
                             {
-                                string vv = row.Vyvoz.ToString();
+                                string vyvozPocet = row.Vyvoz.ToString();
                                 // The export count ends at cell 33, just before its country code
                                 // in cells 34–35. The import count below ends at cell 41, before
                                 // cells 42–43.
-                                iCell = 34 - vv.Length;
-                                for (int cell = 0; cell < vv.Length; cell++)
+                                iCell = 34 - vyvozPocet.Length;
+                                for (int cell = 0; cell < vyvozPocet.Length; cell++)
                                 {
-                                    recordRowCells[iCell + cell].Phrase = new Phrase(vv[cell].ToString(), dataFont);
+                                    recordRowCells[iCell + cell].Phrase = new Phrase(vyvozPocet[cell].ToString(), dataFont);
                                 }
                                 // The country code needs at least two characters. Only the first
                                 // two are printed, one per cell.
@@ -371,11 +371,11 @@ namespace WeldeTia.PDF
                             }
                             if (row.Dovoz > 0)
                             {
-                                string vv = row.Dovoz.ToString();
-                                iCell = 42 - vv.Length;
-                                for (int cell = 0; cell < vv.Length; cell++)
+                                string dovozPocet = row.Dovoz.ToString();
+                                iCell = 42 - dovozPocet.Length;
+                                for (int cell = 0; cell < dovozPocet.Length; cell++)
                                 {
-                                    recordRowCells[iCell + cell].Phrase = new Phrase(vv[cell].ToString(), dataFont);
+                                    recordRowCells[iCell + cell].Phrase = new Phrase(dovozPocet[cell].ToString(), dataFont);
                                 }
                                 recordRowCells[42].Phrase = new Phrase(row.DovozKodKrajiny[0].ToString(), dataFont);
                                 recordRowCells[43].Phrase = new Phrase(row.DovozKodKrajiny[1].ToString(), dataFont);
@@ -425,8 +425,7 @@ namespace WeldeTia.PDF
 
         private PdfPCell[] GetRowCells(bool isLiahen)
         {
-            int rows = isLiahen ? 41 : 51;
-            PdfPCell[] recordRowCells = new PdfPCell[rows];
+            PdfPCell[] recordRowCells = new PdfPCell[isLiahen ? 41 : 51];
             recordRowCells.ForEach<PdfPCell>(x => x = new PdfPCell() { HorizontalAlignment = 1, VerticalAlignment = 5, BorderColor = BaseColor.Gray, UseVariableBorders = true });
             // The row number comes from rowCounter before the row is added. AddRow then increments
             // it, so each row must be added before the next is built or two rows get the same
