@@ -408,8 +408,8 @@ namespace WeldeTia.PDF
             // 11–15. This needs at least 19 rows, which the padding to 20 data rows provides.
             for (int row = 4; row < 9; row++)
             {
-                (table.Rows[row] as PdfPRow).GetCells().ForEach(x => x.BackgroundColor = BaseColor.Orange);
-                (table.Rows[row + (10)] as PdfPRow).GetCells().ForEach(x => x.BackgroundColor = BaseColor.Orange);
+                table.Rows[row].GetCells().ForEach(x => x.BackgroundColor = BaseColor.Orange);
+                table.Rows[row + 10].GetCells().ForEach(x => x.BackgroundColor = BaseColor.Orange);
             }
         }
 
@@ -463,7 +463,7 @@ namespace WeldeTia.PDF
         {
             for (int row = 0; row < table.Rows.Count; row++)
             {
-                var rowItem = (table.Rows[row] as PdfPRow).GetCells();
+                var rowItem = table.Rows[row].GetCells();
                 if (row == 4)
                 {
                     for (int i = 0; i < rowItem.Length; i++)
@@ -522,7 +522,7 @@ namespace WeldeTia.PDF
         {
             for (int row = 0; row < table.Rows.Count; row++)
             {
-                var rowItem = (table.Rows[row] as PdfPRow).GetCells();
+                var rowItem = table.Rows[row].GetCells();
                 if (row == 4)
                 {
                     for (int i = 0; i < rowItem.Length; i++)

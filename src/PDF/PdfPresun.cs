@@ -485,7 +485,7 @@ namespace WeldeTia.PDF
         {
             for (int i = 0; i < table.Rows.Count; i++)
             {
-                PdfPCell[] cells = (table.Rows[i] as PdfPRow).GetCells();
+                PdfPCell[] cells = table.Rows[i].GetCells();
                 if (i == 4)
                 {
                     for (int j = 0; j < cells.Length; j++)

@@ -166,10 +166,10 @@ namespace WeldeTia.PDF
             pdfWriter.DirectContent.SetFontAndSize(bfTimesRoman, 12);
             // Labels are 90 pt apart (440, 350, 260, 170); each value below is printed 20 pt under
             // its label.
-            pdfWriter.DirectContent.ShowTextAligned(Element.ALIGN_LEFT, "Meno a priezvisko vlastníka alebo názov alebo obchodné meno vlastníka:", (float)PageSize.A4.Rotate().Width / 4, 440, 0);
-            pdfWriter.DirectContent.ShowTextAligned(Element.ALIGN_LEFT, "Miesto trvalého pobytu alebo sídlo vlastníka: ", (float)PageSize.A4.Rotate().Width / 4, 350, 0);
-            pdfWriter.DirectContent.ShowTextAligned(Element.ALIGN_LEFT, "Meno a priezvisko držiteľa alebo názov alebo obchodné meno držiteľa: ", (float)PageSize.A4.Rotate().Width / 4, 260, 0);
-            pdfWriter.DirectContent.ShowTextAligned(Element.ALIGN_LEFT, "Miesto trvalého pobytu alebo sídlo držiteľa: ", (float)PageSize.A4.Rotate().Width / 4, 170, 0);
+            pdfWriter.DirectContent.ShowTextAligned(Element.ALIGN_LEFT, "Meno a priezvisko vlastníka alebo názov alebo obchodné meno vlastníka:", PageSize.A4.Rotate().Width / 4, 440, 0);
+            pdfWriter.DirectContent.ShowTextAligned(Element.ALIGN_LEFT, "Miesto trvalého pobytu alebo sídlo vlastníka: ", PageSize.A4.Rotate().Width / 4, 350, 0);
+            pdfWriter.DirectContent.ShowTextAligned(Element.ALIGN_LEFT, "Meno a priezvisko držiteľa alebo názov alebo obchodné meno držiteľa: ", PageSize.A4.Rotate().Width / 4, 260, 0);
+            pdfWriter.DirectContent.ShowTextAligned(Element.ALIGN_LEFT, "Miesto trvalého pobytu alebo sídlo držiteľa: ", PageSize.A4.Rotate().Width / 4, 170, 0);
           
             pdfWriter.DirectContent.ShowTextAligned(Element.ALIGN_LEFT, "Telefónne číslo: ", PageSize.A4.Rotate().Width / 4, 80, 0);
             pdfWriter.DirectContent.ShowTextAligned(Element.ALIGN_LEFT, "číslo faxu:", PageSize.A4.Rotate().Width / 4 + 120, 80, 0);
@@ -177,12 +177,12 @@ namespace WeldeTia.PDF
             pdfWriter.DirectContent.EndText();
 
             pdfWriter.DirectContent.SetFontAndSize(bfTimesRomanForTable, 14);
-            ColumnText.ShowTextAligned(pdfWriter.DirectContent, Element.ALIGN_LEFT, new Phrase(farma.Nazov), (float)PageSize.A4.Rotate().Width / 4, 420, 0);
-            ColumnText.ShowTextAligned(pdfWriter.DirectContent, Element.ALIGN_LEFT, new Phrase(farma.Adresa?.ToAppendedString()), (float)PageSize.A4.Rotate().Width / 4, 330, 0);
-            ColumnText.ShowTextAligned(pdfWriter.DirectContent, Element.ALIGN_LEFT, new Phrase(farma.Drzitel?.ToAppendedString()), (float)PageSize.A4.Rotate().Width / 4, 240, 0);
-            ColumnText.ShowTextAligned(pdfWriter.DirectContent, Element.ALIGN_LEFT, new Phrase(farma.Drzitel?.Adresa?.ToAppendedString()), (float)PageSize.A4.Rotate().Width / 4, 150, 0);
+            ColumnText.ShowTextAligned(pdfWriter.DirectContent, Element.ALIGN_LEFT, new Phrase(farma.Nazov), PageSize.A4.Rotate().Width / 4, 420, 0);
+            ColumnText.ShowTextAligned(pdfWriter.DirectContent, Element.ALIGN_LEFT, new Phrase(farma.Adresa?.ToAppendedString()), PageSize.A4.Rotate().Width / 4, 330, 0);
+            ColumnText.ShowTextAligned(pdfWriter.DirectContent, Element.ALIGN_LEFT, new Phrase(farma.Drzitel?.ToAppendedString()), PageSize.A4.Rotate().Width / 4, 240, 0);
+            ColumnText.ShowTextAligned(pdfWriter.DirectContent, Element.ALIGN_LEFT, new Phrase(farma.Drzitel?.Adresa?.ToAppendedString()), PageSize.A4.Rotate().Width / 4, 150, 0);
             // Falls back to Mobil only when Telefon is null, not when it is an empty string.
-            ColumnText.ShowTextAligned(pdfWriter.DirectContent, Element.ALIGN_LEFT, new Phrase(farma.Kontakt?.Telefon ?? farma.Kontakt?.Mobil), (float)PageSize.A4.Rotate().Width / 4, 60, 0);
+            ColumnText.ShowTextAligned(pdfWriter.DirectContent, Element.ALIGN_LEFT, new Phrase(farma.Kontakt?.Telefon ?? farma.Kontakt?.Mobil), PageSize.A4.Rotate().Width / 4, 60, 0);
             ColumnText.ShowTextAligned(pdfWriter.DirectContent, Element.ALIGN_LEFT, new Phrase(farma.Kontakt?.Fax), PageSize.A4.Rotate().Width / 4 + 120, 60, 0);
             ColumnText.ShowTextAligned(pdfWriter.DirectContent, Element.ALIGN_LEFT, new Phrase(farma.Kontakt?.Email), PageSize.A4.Rotate().Width / 4 + 240, 60, 0);
 
@@ -472,7 +472,7 @@ namespace WeldeTia.PDF
             PdfPCell[] recordRowCells = new PdfPCell[isLiahen ? 13 : 16];
             // A fixed height of 20 pt for every data row gives 20 rows x 20 pt = 400 pt of table
             // body per page.
-            recordRowCells.ForEach<PdfPCell>(x => x = new PdfPCell() { HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE, FixedHeight = (float)20, UseVariableBorders = true });
+            recordRowCells.ForEach<PdfPCell>(x => x = new PdfPCell() { HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE, FixedHeight = 20, UseVariableBorders = true });
             AddRiadok(rowCounter, ref recordRowCells);
 
             return recordRowCells;
