@@ -73,43 +73,43 @@ namespace WeldeTia.PDF
                 // Each header cell sits at the index of the first column it spans. Column map: A
                 // 0, B 1, C 2, D 3–4, E 5–11, F 12–18, G 19–25, H 26–32, I 33–38, J 39–40.
                 headerRows[0] = new PdfPCell(new Phrase("Riadok", headerFont)) { Rowspan = 3, Rotation = 90, HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE };
-                headerRows[1] = new PdfPCell(new Phrase("Druh a kategória * ", headerFont)) { Colspan = 4, HorizontalAlignment = 1 };
-                headerRows[5] = new PdfPCell(new Phrase("Počet naskladnených vajec do inkubátora", headerFont)) { Rowspan = 3, Colspan = 7, HorizontalAlignment = 1, VerticalAlignment = 5 };
-                headerRows[12] = new PdfPCell(new Phrase("Počet vajec v inkubácií na konci mesiaca", headerFont)) { Rowspan = 3, Colspan = 7, HorizontalAlignment = 1, VerticalAlignment = 5 };
-                headerRows[19] = new PdfPCell(new Phrase("Počet vyliahnutej jednodňovej hydiny a bežcov za mesiac", headerFont)) { Rowspan = 3, Colspan = 7, HorizontalAlignment = 1, VerticalAlignment = 5 };
-                headerRows[26] = new PdfPCell(new Phrase("Drobný predaj jednodňovej hydiny a bežcov", headerFont)) { Rowspan = 3, Colspan = 7, HorizontalAlignment = 1, VerticalAlignment = 5 };
+                headerRows[1] = new PdfPCell(new Phrase("Druh a kategória * ", headerFont)) { Colspan = 4, HorizontalAlignment = Element.ALIGN_CENTER };
+                headerRows[5] = new PdfPCell(new Phrase("Počet naskladnených vajec do inkubátora", headerFont)) { Rowspan = 3, Colspan = 7, HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE };
+                headerRows[12] = new PdfPCell(new Phrase("Počet vajec v inkubácií na konci mesiaca", headerFont)) { Rowspan = 3, Colspan = 7, HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE };
+                headerRows[19] = new PdfPCell(new Phrase("Počet vyliahnutej jednodňovej hydiny a bežcov za mesiac", headerFont)) { Rowspan = 3, Colspan = 7, HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE };
+                headerRows[26] = new PdfPCell(new Phrase("Drobný predaj jednodňovej hydiny a bežcov", headerFont)) { Rowspan = 3, Colspan = 7, HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE };
                 // Spans only two rows because the third header row splits it into the count (6
                 // cells) and the country code (2 cells).
-                headerRows[33] = new PdfPCell(new Phrase("Vývoz", headerFont)) { Rowspan = 2, Colspan = 8, HorizontalAlignment = 1, VerticalAlignment = 5 };
+                headerRows[33] = new PdfPCell(new Phrase("Vývoz", headerFont)) { Rowspan = 2, Colspan = 8, HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE };
                 table.Rows.Add(new PdfPRow(headerRows));
 
                 headerRows = new PdfPCell[41];
                 headerRows.ForEach<PdfPCell>(x => x = new PdfPCell() { Border = 0 });
-                headerRows[1] = new PdfPCell() { Phrase = new Phrase("Druh", headerFont), Rowspan = 2, Rotation = 90, HorizontalAlignment = 1, VerticalAlignment = 5 };
-                headerRows[2] = new PdfPCell() { Phrase = new Phrase("Kategória", headerFont), Rowspan = 2, Rotation = 90, HorizontalAlignment = 1, VerticalAlignment = 5 };
-                headerRows[3] = new PdfPCell() { Phrase = new Phrase("Charakter\nchovu", headerFont), Rowspan = 2, Colspan = 2, Rotation = 90, HorizontalAlignment = 1, VerticalAlignment = 5 };
-
-                table.Rows.Add(new PdfPRow(headerRows));
-
-                headerRows = new PdfPCell[41];
-                headerRows.ForEach<PdfPCell>(x => x = new PdfPCell() { Border = 0 });
-                headerRows[33] = new PdfPCell() { Phrase = new Phrase("počet ks", headerFont), Colspan = 6, HorizontalAlignment = 1, VerticalAlignment = 5 };
-                headerRows[39] = new PdfPCell() { Phrase = new Phrase("kód krajiny", headerFont), Colspan = 2, HorizontalAlignment = 1, VerticalAlignment = 5 };
+                headerRows[1] = new PdfPCell() { Phrase = new Phrase("Druh", headerFont), Rowspan = 2, Rotation = 90, HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE };
+                headerRows[2] = new PdfPCell() { Phrase = new Phrase("Kategória", headerFont), Rowspan = 2, Rotation = 90, HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE };
+                headerRows[3] = new PdfPCell() { Phrase = new Phrase("Charakter\nchovu", headerFont), Rowspan = 2, Colspan = 2, Rotation = 90, HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE };
 
                 table.Rows.Add(new PdfPRow(headerRows));
 
                 headerRows = new PdfPCell[41];
                 headerRows.ForEach<PdfPCell>(x => x = new PdfPCell() { Border = 0 });
-                headerRows[0] = new PdfPCell() { Phrase = new Phrase("A", headerFont), HorizontalAlignment = 1, VerticalAlignment = 5 };
-                headerRows[1] = new PdfPCell() { Phrase = new Phrase("B", headerFont), HorizontalAlignment = 1, VerticalAlignment = 5 };
-                headerRows[2] = new PdfPCell() { Phrase = new Phrase("C", headerFont), HorizontalAlignment = 1, VerticalAlignment = 5 };
-                headerRows[3] = new PdfPCell() { Phrase = new Phrase("D", headerFont), HorizontalAlignment = 1, VerticalAlignment = 5, Colspan = 2 };
-                headerRows[5] = new PdfPCell() { Phrase = new Phrase("E", headerFont), HorizontalAlignment = 1, VerticalAlignment = 5, Colspan = 7 };
-                headerRows[12] = new PdfPCell() { Phrase = new Phrase("F", headerFont), HorizontalAlignment = 1, VerticalAlignment = 5, Colspan = 7 };
-                headerRows[19] = new PdfPCell() { Phrase = new Phrase("G", headerFont), HorizontalAlignment = 1, VerticalAlignment = 5, Colspan = 7 };
-                headerRows[26] = new PdfPCell() { Phrase = new Phrase("H", headerFont), HorizontalAlignment = 1, VerticalAlignment = 5, Colspan = 7 };
-                headerRows[33] = new PdfPCell() { Phrase = new Phrase("I", headerFont), HorizontalAlignment = 1, VerticalAlignment = 5, Colspan = 6 };
-                headerRows[39] = new PdfPCell() { Phrase = new Phrase("J", headerFont), HorizontalAlignment = 1, VerticalAlignment = 5, Colspan = 2 };
+                headerRows[33] = new PdfPCell() { Phrase = new Phrase("počet ks", headerFont), Colspan = 6, HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE };
+                headerRows[39] = new PdfPCell() { Phrase = new Phrase("kód krajiny", headerFont), Colspan = 2, HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE };
+
+                table.Rows.Add(new PdfPRow(headerRows));
+
+                headerRows = new PdfPCell[41];
+                headerRows.ForEach<PdfPCell>(x => x = new PdfPCell() { Border = 0 });
+                headerRows[0] = new PdfPCell() { Phrase = new Phrase("A", headerFont), HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE };
+                headerRows[1] = new PdfPCell() { Phrase = new Phrase("B", headerFont), HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE };
+                headerRows[2] = new PdfPCell() { Phrase = new Phrase("C", headerFont), HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE };
+                headerRows[3] = new PdfPCell() { Phrase = new Phrase("D", headerFont), HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE, Colspan = 2 };
+                headerRows[5] = new PdfPCell() { Phrase = new Phrase("E", headerFont), HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE, Colspan = 7 };
+                headerRows[12] = new PdfPCell() { Phrase = new Phrase("F", headerFont), HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE, Colspan = 7 };
+                headerRows[19] = new PdfPCell() { Phrase = new Phrase("G", headerFont), HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE, Colspan = 7 };
+                headerRows[26] = new PdfPCell() { Phrase = new Phrase("H", headerFont), HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE, Colspan = 7 };
+                headerRows[33] = new PdfPCell() { Phrase = new Phrase("I", headerFont), HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE, Colspan = 6 };
+                headerRows[39] = new PdfPCell() { Phrase = new Phrase("J", headerFont), HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE, Colspan = 2 };
 
                 table.Rows.Add(new PdfPRow(headerRows));
                 // This page's slice of up to 20 records, starting at iPage * 20. Example: page
@@ -222,50 +222,50 @@ namespace WeldeTia.PDF
                 // Column map: A 0, B 1, C 2, D 3–4, E 5–11, F 12–17, G 18–22, H 23–27, I 28–33, J
                 // 34–35, K 36–41, L 42–43, M 44–50.
                 headerRows[0] = new PdfPCell(new Phrase("Riadok", headerFont)) { Rowspan = 3, Rotation = 90, HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE };
-                headerRows[1] = new PdfPCell(new Phrase("Druh a kategória * ", headerFont)) { Colspan = 4, HorizontalAlignment = 1 };
-                headerRows[5] = new PdfPCell(new Phrase("Stav na začiatku mesiaca", headerFont)) { Rowspan = 3, Colspan = 7, HorizontalAlignment = 1, VerticalAlignment = 5 };
-                headerRows[12] = new PdfPCell(new Phrase("Úhyn", headerFont)) { Rowspan = 3, Colspan = 6, HorizontalAlignment = 1, VerticalAlignment = 5 };
-                headerRows[18] = new PdfPCell(new Phrase("Strata (utratenie)", headerFont)) { Rowspan = 3, Colspan = 5, HorizontalAlignment = 1, VerticalAlignment = 5 };
-                headerRows[23] = new PdfPCell(new Phrase("Drobný predaj", headerFont)) { Rowspan = 3, Colspan = 5, HorizontalAlignment = 1, VerticalAlignment = 5 };
+                headerRows[1] = new PdfPCell(new Phrase("Druh a kategória * ", headerFont)) { Colspan = 4, HorizontalAlignment = Element.ALIGN_CENTER };
+                headerRows[5] = new PdfPCell(new Phrase("Stav na začiatku mesiaca", headerFont)) { Rowspan = 3, Colspan = 7, HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE };
+                headerRows[12] = new PdfPCell(new Phrase("Úhyn", headerFont)) { Rowspan = 3, Colspan = 6, HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE };
+                headerRows[18] = new PdfPCell(new Phrase("Strata (utratenie)", headerFont)) { Rowspan = 3, Colspan = 5, HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE };
+                headerRows[23] = new PdfPCell(new Phrase("Drobný predaj", headerFont)) { Rowspan = 3, Colspan = 5, HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE };
                 // Export and import each span two header rows, and the third header row splits
                 // each into 6 count cells and 2 country-code cells.
-                headerRows[28] = new PdfPCell(new Phrase("Vývoz", headerFont)) { Rowspan = 2, Colspan = 8, HorizontalAlignment = 1, VerticalAlignment = 5 };
-                headerRows[36] = new PdfPCell(new Phrase("Dovoz", headerFont)) { Rowspan = 2, Colspan = 8, HorizontalAlignment = 1, VerticalAlignment = 5 };
-                headerRows[44] = new PdfPCell(new Phrase("Stav na konci mesiaca", headerFont)) { Rowspan = 3, Colspan = 7, HorizontalAlignment = 1, VerticalAlignment = 5 };
+                headerRows[28] = new PdfPCell(new Phrase("Vývoz", headerFont)) { Rowspan = 2, Colspan = 8, HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE };
+                headerRows[36] = new PdfPCell(new Phrase("Dovoz", headerFont)) { Rowspan = 2, Colspan = 8, HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE };
+                headerRows[44] = new PdfPCell(new Phrase("Stav na konci mesiaca", headerFont)) { Rowspan = 3, Colspan = 7, HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE };
                 table.Rows.Add(new PdfPRow(headerRows));
 
                 headerRows = new PdfPCell[51];
                 headerRows.ForEach<PdfPCell>(x => x = new PdfPCell() { Border = 0 });
-                headerRows[1] = new PdfPCell() { Phrase = new Phrase("Druh", headerFont), Rowspan = 2, Rotation = 90, HorizontalAlignment = 1, VerticalAlignment = 5 };
-                headerRows[2] = new PdfPCell() { Phrase = new Phrase("Kategória", headerFont), Rowspan = 2, Rotation = 90, HorizontalAlignment = 1, VerticalAlignment = 5 };
-                headerRows[3] = new PdfPCell() { Phrase = new Phrase("Charakter\nchovu", headerFont), Rowspan = 2, Colspan = 2, Rotation = 90, HorizontalAlignment = 1, VerticalAlignment = 5 };
-
-                table.Rows.Add(new PdfPRow(headerRows));
-
-                headerRows = new PdfPCell[51];
-                headerRows.ForEach<PdfPCell>(x => x = new PdfPCell() { Border = 0 });
-                headerRows[28] = new PdfPCell() { Phrase = new Phrase("počet ks", headerFont), Colspan = 6, HorizontalAlignment = 1, VerticalAlignment = 5 };
-                headerRows[34] = new PdfPCell() { Phrase = new Phrase("kód krajiny", headerFont), Colspan = 2, HorizontalAlignment = 1, VerticalAlignment = 5 };
-                headerRows[36] = new PdfPCell() { Phrase = new Phrase("počet ks", headerFont), Colspan = 6, HorizontalAlignment = 1, VerticalAlignment = 5 };
-                headerRows[42] = new PdfPCell() { Phrase = new Phrase("kód krajiny", headerFont), Colspan = 2, HorizontalAlignment = 1, VerticalAlignment = 5 };
+                headerRows[1] = new PdfPCell() { Phrase = new Phrase("Druh", headerFont), Rowspan = 2, Rotation = 90, HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE };
+                headerRows[2] = new PdfPCell() { Phrase = new Phrase("Kategória", headerFont), Rowspan = 2, Rotation = 90, HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE };
+                headerRows[3] = new PdfPCell() { Phrase = new Phrase("Charakter\nchovu", headerFont), Rowspan = 2, Colspan = 2, Rotation = 90, HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE };
 
                 table.Rows.Add(new PdfPRow(headerRows));
 
                 headerRows = new PdfPCell[51];
                 headerRows.ForEach<PdfPCell>(x => x = new PdfPCell() { Border = 0 });
-                headerRows[0] = new PdfPCell() { Phrase = new Phrase("A", headerFont), HorizontalAlignment = 1, VerticalAlignment = 5 };
-                headerRows[1] = new PdfPCell() { Phrase = new Phrase("B", headerFont), HorizontalAlignment = 1, VerticalAlignment = 5 };
-                headerRows[2] = new PdfPCell() { Phrase = new Phrase("C", headerFont), HorizontalAlignment = 1, VerticalAlignment = 5 };
-                headerRows[3] = new PdfPCell() { Phrase = new Phrase("D", headerFont), HorizontalAlignment = 1, VerticalAlignment = 5, Colspan = 2 };
-                headerRows[5] = new PdfPCell() { Phrase = new Phrase("E", headerFont), HorizontalAlignment = 1, VerticalAlignment = 5, Colspan = 7 };
-                headerRows[12] = new PdfPCell() { Phrase = new Phrase("F", headerFont), HorizontalAlignment = 1, VerticalAlignment = 5, Colspan = 6 };
-                headerRows[18] = new PdfPCell() { Phrase = new Phrase("G", headerFont), HorizontalAlignment = 1, VerticalAlignment = 5, Colspan = 5 };
-                headerRows[23] = new PdfPCell() { Phrase = new Phrase("H", headerFont), HorizontalAlignment = 1, VerticalAlignment = 5, Colspan = 5 };
-                headerRows[28] = new PdfPCell() { Phrase = new Phrase("I", headerFont), HorizontalAlignment = 1, VerticalAlignment = 5, Colspan = 6 };
-                headerRows[34] = new PdfPCell() { Phrase = new Phrase("J", headerFont), HorizontalAlignment = 1, VerticalAlignment = 5, Colspan = 2 };
-                headerRows[36] = new PdfPCell() { Phrase = new Phrase("K", headerFont), HorizontalAlignment = 1, VerticalAlignment = 5, Colspan = 6 };
-                headerRows[42] = new PdfPCell() { Phrase = new Phrase("L", headerFont), HorizontalAlignment = 1, VerticalAlignment = 5, Colspan = 2 };
-                headerRows[44] = new PdfPCell() { Phrase = new Phrase("M", headerFont), HorizontalAlignment = 1, VerticalAlignment = 5, Colspan = 7 };
+                headerRows[28] = new PdfPCell() { Phrase = new Phrase("počet ks", headerFont), Colspan = 6, HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE };
+                headerRows[34] = new PdfPCell() { Phrase = new Phrase("kód krajiny", headerFont), Colspan = 2, HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE };
+                headerRows[36] = new PdfPCell() { Phrase = new Phrase("počet ks", headerFont), Colspan = 6, HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE };
+                headerRows[42] = new PdfPCell() { Phrase = new Phrase("kód krajiny", headerFont), Colspan = 2, HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE };
+
+                table.Rows.Add(new PdfPRow(headerRows));
+
+                headerRows = new PdfPCell[51];
+                headerRows.ForEach<PdfPCell>(x => x = new PdfPCell() { Border = 0 });
+                headerRows[0] = new PdfPCell() { Phrase = new Phrase("A", headerFont), HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE };
+                headerRows[1] = new PdfPCell() { Phrase = new Phrase("B", headerFont), HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE };
+                headerRows[2] = new PdfPCell() { Phrase = new Phrase("C", headerFont), HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE };
+                headerRows[3] = new PdfPCell() { Phrase = new Phrase("D", headerFont), HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE, Colspan = 2 };
+                headerRows[5] = new PdfPCell() { Phrase = new Phrase("E", headerFont), HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE, Colspan = 7 };
+                headerRows[12] = new PdfPCell() { Phrase = new Phrase("F", headerFont), HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE, Colspan = 6 };
+                headerRows[18] = new PdfPCell() { Phrase = new Phrase("G", headerFont), HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE, Colspan = 5 };
+                headerRows[23] = new PdfPCell() { Phrase = new Phrase("H", headerFont), HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE, Colspan = 5 };
+                headerRows[28] = new PdfPCell() { Phrase = new Phrase("I", headerFont), HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE, Colspan = 6 };
+                headerRows[34] = new PdfPCell() { Phrase = new Phrase("J", headerFont), HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE, Colspan = 2 };
+                headerRows[36] = new PdfPCell() { Phrase = new Phrase("K", headerFont), HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE, Colspan = 6 };
+                headerRows[42] = new PdfPCell() { Phrase = new Phrase("L", headerFont), HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE, Colspan = 2 };
+                headerRows[44] = new PdfPCell() { Phrase = new Phrase("M", headerFont), HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE, Colspan = 7 };
                 table.Rows.Add(new PdfPRow(headerRows));
                 List<IHlasenieRecord> records = viewModel.Records.ToList().GetMaxPossibleRange(iPage * 20, 20);
 
@@ -426,7 +426,7 @@ namespace WeldeTia.PDF
         private PdfPCell[] GetRowCells(bool isLiahen)
         {
             PdfPCell[] recordRowCells = new PdfPCell[isLiahen ? 41 : 51];
-            recordRowCells.ForEach<PdfPCell>(x => x = new PdfPCell() { HorizontalAlignment = 1, VerticalAlignment = 5, BorderColor = BaseColor.Gray, UseVariableBorders = true });
+            recordRowCells.ForEach<PdfPCell>(x => x = new PdfPCell() { HorizontalAlignment = Element.ALIGN_CENTER, VerticalAlignment = Element.ALIGN_MIDDLE, BorderColor = BaseColor.Gray, UseVariableBorders = true });
             // The row number comes from rowCounter before the row is added. AddRow then increments
             // it, so each row must be added before the next is built or two rows get the same
             // number.

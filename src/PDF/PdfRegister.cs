@@ -207,7 +207,7 @@ namespace WeldeTia.PDF
                 pdfWriter.DirectContent.SetFontAndSize(headerFont.BaseFont, 8);
                 // Footnote for the asterisk in the "Druh a kategória *" header, at 20 pt from the
                 // bottom edge.
-                pdfWriter.DirectContent.ShowTextAligned(0, "* Podľa číselníka druhov a kategórií hydiny a bežcov pre potreby centrálnej evidencie hydiny a bežcov.", doc.GetLeft(0), 20, 0);
+                pdfWriter.DirectContent.ShowTextAligned(Element.ALIGN_LEFT, "* Podľa číselníka druhov a kategórií hydiny a bežcov pre potreby centrálnej evidencie hydiny a bežcov.", doc.GetLeft(0), 20, 0);
 
                 // The label is right-aligned to end at x = 266.77, where the box starts. y is 8 pt
                 // below the box top so the text sits beside the box.
@@ -217,7 +217,7 @@ namespace WeldeTia.PDF
                 // With a single column only TotalWidth decides the box width.
                 monthTable.TotalWidth = 61.69f;                                           // Must be 50.125f * 1.23065002043
 
-                monthTable.AddCell(new PdfPCell(new Phrase(startDate.ToString("MM"), headerFont)) { HorizontalAlignment = 0, VerticalAlignment = 1 });
+                monthTable.AddCell(new PdfPCell(new Phrase(startDate.ToString("MM"), headerFont)) { HorizontalAlignment = Element.ALIGN_LEFT, VerticalAlignment = 1 });
                 // The year box starts at 266.77 + 2 × 61.69 = 390.15, one box width after the
                 // month box ends, leaving room for the "Rok:" label.
                 monthTable.WriteSelectedRows(0, 1, 266.77f, doc.GetTop(0) - 50, pdfWriter.DirectContent);
@@ -228,7 +228,7 @@ namespace WeldeTia.PDF
                 pdfWriter.DirectContent.EndText();
 
                 PdfPTable yearTable = new PdfPTable(new float[] { 50.125f }) { TotalWidth = 61.69f };
-                yearTable.AddCell(new PdfPCell(new Phrase(startDate.ToString("yyyy"), headerFont)) { HorizontalAlignment = 0, VerticalAlignment = 1 });
+                yearTable.AddCell(new PdfPCell(new Phrase(startDate.ToString("yyyy"), headerFont)) { HorizontalAlignment = Element.ALIGN_LEFT, VerticalAlignment = 1 });
                 yearTable.WriteSelectedRows(0, 1, 390.15f, doc.GetTop(0) - 50, pdfWriter.DirectContent);
 
                 pdfWriter.DirectContent.BeginText();
@@ -237,7 +237,7 @@ namespace WeldeTia.PDF
 
                 PdfPTable pageCountTable = new PdfPTable(new float[] { 50.125f }) { TotalWidth = 61.69f };
                 // The two front pages are subtracted, so the first register page shows 1.
-                pageCountTable.AddCell(new PdfPCell(new Phrase((pdfWriter.CurrentPageNumber - 2).ToString(), headerFont)) { HorizontalAlignment = 0, VerticalAlignment = 1 });
+                pageCountTable.AddCell(new PdfPCell(new Phrase((pdfWriter.CurrentPageNumber - 2).ToString(), headerFont)) { HorizontalAlignment = Element.ALIGN_LEFT, VerticalAlignment = 1 });
                 pageCountTable.WriteSelectedRows(0, 1, 760.3f, doc.GetTop(0) - 50, pdfWriter.DirectContent);
 
 
@@ -329,7 +329,7 @@ namespace WeldeTia.PDF
 
                 pdfWriter.DirectContent.BeginText();
                 pdfWriter.DirectContent.SetFontAndSize(headerFont.BaseFont, 8);
-                pdfWriter.DirectContent.ShowTextAligned(0, "* Podľa číselníka druhov a kategórií hydiny a bežcov pre potreby centrálnej evidencie hydiny a bežcov.", doc.GetLeft(0), 20, 0);
+                pdfWriter.DirectContent.ShowTextAligned(Element.ALIGN_LEFT, "* Podľa číselníka druhov a kategórií hydiny a bežcov pre potreby centrálnej evidencie hydiny a bežcov.", doc.GetLeft(0), 20, 0);
 
                 // Date fields
                 pdfWriter.DirectContent.ShowTextAligned(Element.ALIGN_RIGHT, "Mesiac:  ", 220.5f, doc.GetTop(0) - 58, 0);
@@ -344,14 +344,14 @@ namespace WeldeTia.PDF
                 pdfWriter.DirectContent.ShowTextAligned(Element.ALIGN_RIGHT, "Rok:  ", 320.75f, doc.GetTop(0) - 58, 0);
                 pdfWriter.DirectContent.EndText();
                 PdfPTable yearTable = new PdfPTable(new float[] { 50.125f }) { TotalWidth = 50.125f };
-                yearTable.AddCell(new PdfPCell(new Phrase(startDate.ToString("yyyy"), headerFont)) { HorizontalAlignment = 0, VerticalAlignment = 1 });
+                yearTable.AddCell(new PdfPCell(new Phrase(startDate.ToString("yyyy"), headerFont)) { HorizontalAlignment = Element.ALIGN_LEFT, VerticalAlignment = 1 });
                 yearTable.WriteSelectedRows(0, 1, 320.75f, doc.GetTop(0) - 50, pdfWriter.DirectContent);
 
                 pdfWriter.DirectContent.BeginText();
                 pdfWriter.DirectContent.ShowTextAligned(Element.ALIGN_RIGHT, "Strana:  ", 721.75f, doc.GetTop(0) - 58, 0);
                 pdfWriter.DirectContent.EndText();
                 PdfPTable pageCountTable = new PdfPTable(new float[] { 50.125f }) { TotalWidth = 50.125f };
-                pageCountTable.AddCell(new PdfPCell(new Phrase((pdfWriter.CurrentPageNumber - 2).ToString(), headerFont)) { HorizontalAlignment = 0, VerticalAlignment = 1 });
+                pageCountTable.AddCell(new PdfPCell(new Phrase((pdfWriter.CurrentPageNumber - 2).ToString(), headerFont)) { HorizontalAlignment = Element.ALIGN_LEFT, VerticalAlignment = 1 });
                 pageCountTable.WriteSelectedRows(0, 1, 721.75f, doc.GetTop(0) - 50, pdfWriter.DirectContent);
 
                 //  ------------------------------------------------------------------------------------------------
