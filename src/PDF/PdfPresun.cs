@@ -94,7 +94,7 @@ namespace WeldeTia.PDF
 
         private void Setup(PdfContentByte cb)
         {
-            for (int a = 0; a < pageCount; a++)
+            for (int iPage = 0; iPage < pageCount; iPage++)
             {
                 // The registration number must have at least six characters. Each of the first six
                 // is printed in its own box, and a shorter number throws.
@@ -374,9 +374,9 @@ namespace WeldeTia.PDF
                 cellsRow4[18] = new PdfPCell();
                 pdfTableRecords.Rows.Add(new PdfPRow(cellsRow4));
 
-                // Page a shows movements a*25 to a*25+24, so page index 2 starts at item 50.
+                // Page iPage shows movements iPage*25 to iPage*25+24, so page index 2 starts at item 50.
                 // recordsCounts was built in the same order, so the same offset indexes it below.
-                var vmRange = viewModels.GetMaxPossibleRange(a * 25, 25);
+                var vmRange = viewModels.GetMaxPossibleRange(iPage * 25, 25);
                 PdfPCell[] recordRowCells = null;
                 for (int i = 0; i < vmRange.Count; i++)
                 {
@@ -395,7 +395,7 @@ namespace WeldeTia.PDF
                         recordRowCells[c + 5].Phrase = new Phrase(datum[c + 4].ToString(), dataFont);
                     }
 
-                    string recordCountStr = recordsCounts[(a * 25) + i].ToString();
+                    string recordCountStr = recordsCounts[(iPage * 25) + i].ToString();
                     // The count is right-aligned in the seven boxes at columns 7 to 13. For
                     // example, 1500 gives 14 - 4 = 10, so the digits fill columns 10 to 13. A
                     // count longer than seven characters would spill into the date columns.
@@ -434,7 +434,7 @@ namespace WeldeTia.PDF
                 doc.Add(pdfTableRecords);
 
                 // A new page is started only between pages, so no blank page is left at the end.
-                if (a + 1 < pageCount)
+                if (iPage + 1 < pageCount)
                 {
                     doc.NewPage();
                     rowCounter = 1;
