@@ -62,11 +62,11 @@ namespace WeldeTia.PDF
             // FileMode.Create truncates an existing file at this path before the farm is read, so
             // an exception below leaves a partial file. FileShare.Read lets others read it
             // meanwhile.
-            using (var sw = new FileStream(filePath, FileMode.Create, FileAccess.ReadWrite, FileShare.Read))
+            using (var stream = new FileStream(filePath, FileMode.Create, FileAccess.ReadWrite, FileShare.Read))
             {
                 // The writer must be bound to the stream before doc.Open(), or the document has no
                 // output.
-                PdfWriter pdfWriter = PdfWriter.GetInstance(doc, sw);
+                PdfWriter pdfWriter = PdfWriter.GetInstance(doc, stream);
 
                 doc.Open();
 
