@@ -214,11 +214,9 @@ namespace WeldeTia.PDF
         {
             base.OnEndPage(writer, document);
 
-            var baseFontBig = 14;
-
             #region Pata
             Font FontSmall = new iTextSharp.text.Font(BaseFont.CreateFont(BaseFont.HELVETICA, BaseFont.CP1250, BaseFont.NOT_EMBEDDED), 8);
-            Font FontBig = new iTextSharp.text.Font(iTextSharp.text.Font.HELVETICA, baseFontBig, iTextSharp.text.Font.BOLD);
+            Font FontBig = new iTextSharp.text.Font(iTextSharp.text.Font.HELVETICA, 14, iTextSharp.text.Font.BOLD);
 
             PdfPTable footerTbl = new PdfPTable(3);
             footerTbl.TotalWidth = 390;

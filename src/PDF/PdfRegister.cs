@@ -200,8 +200,7 @@ namespace WeldeTia.PDF
             {
                 // SpacingAfter = 50 pushes the main table below the month, year and page boxes,
                 // which are drawn absolutely from GetTop(0) - 50.
-                Paragraph para = new Paragraph("Register prevádzkovateľa liahne č.: " + farma.Cislo, new Font(BaseFont.CreateFont(BaseFont.HELVETICA_BOLD, BaseFont.CP1250, false), 14)) { SpacingAfter = 50, Alignment = Element.ALIGN_CENTER };
-                doc.Add(para);
+                doc.Add(new Paragraph("Register prevádzkovateľa liahne č.: " + farma.Cislo, new Font(BaseFont.CreateFont(BaseFont.HELVETICA_BOLD, BaseFont.CP1250, false), 14)) { SpacingAfter = 50, Alignment = Element.ALIGN_CENTER });
 
                 pdfWriter.DirectContent.BeginText();
                 pdfWriter.DirectContent.SetFontAndSize(headerFont.BaseFont, 8);
@@ -324,8 +323,7 @@ namespace WeldeTia.PDF
         {
             for (int i = 0; i < pageCount; i++)
             {
-                Paragraph para = new Paragraph("Register hydiny a bežcov v chove č.: " + farma.Cislo, new Font(BaseFont.CreateFont(BaseFont.HELVETICA_BOLD, BaseFont.CP1250, false), 14)) { SpacingAfter = 50, Alignment = Element.ALIGN_CENTER };
-                doc.Add(para);
+                doc.Add(new Paragraph("Register hydiny a bežcov v chove č.: " + farma.Cislo, new Font(BaseFont.CreateFont(BaseFont.HELVETICA_BOLD, BaseFont.CP1250, false), 14)) { SpacingAfter = 50, Alignment = Element.ALIGN_CENTER });
 
                 pdfWriter.DirectContent.BeginText();
                 pdfWriter.DirectContent.SetFontAndSize(headerFont.BaseFont, 8);
