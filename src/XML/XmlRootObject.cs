@@ -86,14 +86,14 @@ namespace WeldeTia.XML
 
                     // pairing presun row is the same odd code as in HlasenieViewModel.CreateHlasenieLiahenRecordViewModels()
                     // IEModels may have less rows than presunRows so we need to start with presunRows in joining
-                    var vypisyOrdered = recordVm.PresunyGroup
+                    var vyvozyOrdered = recordVm.PresunyGroup
                         .Where(x => x.Item2 > 0)
                         .Select((Row, RowNumber) => new { RowNumber = RowNumber + 1, Row })
                         .OrderBy(x => x.Row.Item1);
                     // Imports are numbered apart from exports, each in its original order among
                     // positive entries. The OrderBy after numbering changes only the order, not
                     // the numbers.
-                    var prisunyOrdered = recordVm.PresunyGroup
+                    var dovozyOrdered = recordVm.PresunyGroup
                         .Where(x => x.Item3 > 0)
                         .Select((Row, RowNumber) => new { RowNumber = RowNumber + 1, Row })
                         .OrderBy(x => x.Row.Item1);
@@ -101,7 +101,7 @@ namespace WeldeTia.XML
                     // Pairs the nth export with the nth import; a side with no partner gets the
                     // default with a null Row. For example, exports A and B with import C give
                     // (A,C) and (B,none).
-                    var result = vypisyOrdered.FullOuterJoin(prisunyOrdered, x => x.RowNumber, y => y.RowNumber,
+                    var result = vyvozyOrdered.FullOuterJoin(dovozyOrdered, x => x.RowNumber, y => y.RowNumber,
                         (x, y, id) => new JoinedIEModel
                         {
                             Vyvoz = x.Row?.Item2,
@@ -178,11 +178,11 @@ namespace WeldeTia.XML
 
             do
             {
-                XmlPresunRiadok xmlViewModel = new XmlPresunRiadok(enumerator.Current, presunType);
-                xmlViewModel.Riadok = ++currentRiadok % 15 == 0 ? 15 : currentRiadok % 15;
-                xmlViewModel.Strana = xmlViewModel.Riadok == 1 ? ++currentStrana : currentStrana;
+                XmlPresunRiadok xmlRecord = new XmlPresunRiadok(enumerator.Current, presunType);
+                xmlRecord.Riadok = ++currentRiadok % 15 == 0 ? 15 : currentRiadok % 15;
+                xmlRecord.Strana = xmlRecord.Riadok == 1 ? ++currentStrana : currentStrana;
 
-                Riadky.Add(xmlViewModel);
+                Riadky.Add(xmlRecord);
             } while (enumerator.MoveNext());
 
             XmlRiadok.ResetCounter();
