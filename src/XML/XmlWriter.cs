@@ -22,12 +22,12 @@ namespace WeldeTia.XML
         private static void AppendCheckSum(string file)
         {
             string text = File.ReadAllText(file);
-            HashAlgorithm he = new SHA256Managed();
+            HashAlgorithm sha256 = new SHA256Managed();
             byte[] bytes = Encoding.UTF8.GetBytes(text);
             // The single final block over all bytes produces the digest read from Hash on the next
             // line.
-            he.TransformFinalBlock(bytes, 0, bytes.Length);
-            File.AppendAllText(file, Environment.NewLine + "<!-- " + BitConverter.ToString(he.Hash).Replace("-", string.Empty) + " -->", Encoding.UTF8);
+            sha256.TransformFinalBlock(bytes, 0, bytes.Length);
+            File.AppendAllText(file, Environment.NewLine + "<!-- " + BitConverter.ToString(sha256.Hash).Replace("-", string.Empty) + " -->", Encoding.UTF8);
         }
 
         /// <summary>
@@ -71,8 +71,8 @@ namespace WeldeTia.XML
                 // The empty prefix mapping keeps the default xsi/xsd namespace declarations off
                 // the root element.
                 ns.Add("", "");
-                XmlSerializer x = new XmlSerializer(objectToSerialize.GetType());
-                x.Serialize(writer, objectToSerialize, ns);
+                XmlSerializer serializer = new XmlSerializer(objectToSerialize.GetType());
+                serializer.Serialize(writer, objectToSerialize, ns);
 
                 // Rewinds so the whole serialized document is read back.
                 stream.Position = 0;
