@@ -47,7 +47,7 @@ namespace WeldeTia.CustomUserControls
         /// XAML bindings and the wrapper go through the registered name "LabelFontWeight", not the
         /// field name, so it must stay equal to the CLR property name.
         /// </summary>
-        public static readonly DependencyProperty LabelFontWeigthProperty =
+        public static readonly DependencyProperty LabelFontWeightProperty =
             DependencyProperty.Register("LabelFontWeight", typeof(FontWeight), typeof(LabelledTextBox), new FrameworkPropertyMetadata(FontWeights.Normal));
 
         // ----------------------------------------------------------------------------------------------------------------------------------
@@ -79,7 +79,7 @@ namespace WeldeTia.CustomUserControls
         public static readonly DependencyProperty TextHorizontalContentAlignmentProperty =
             DependencyProperty.Register("TextHorizontalContentAlignment", typeof(HorizontalAlignment), typeof(LabelledTextBox), new FrameworkPropertyMetadata(HorizontalAlignment.Stretch));
 
-        public static readonly DependencyProperty TextFontWeigthProperty =
+        public static readonly DependencyProperty TextFontWeightProperty =
             DependencyProperty.Register("TextFontWeight", typeof(FontWeight), typeof(LabelledTextBox), new FrameworkPropertyMetadata(FontWeights.Normal));
 
         /// <summary>
@@ -107,7 +107,7 @@ namespace WeldeTia.CustomUserControls
         /// Registered as "TextCharacterCasing", matching the CLR property and the inner binding;
         /// the field name plays no part in lookup.
         /// </summary>
-        public static readonly DependencyProperty TextCharactedCasingProperty =
+        public static readonly DependencyProperty TextCharacterCasingProperty =
             DependencyProperty.Register("TextCharacterCasing", typeof(CharacterCasing), typeof(LabelledTextBox), new FrameworkPropertyMetadata(CharacterCasing.Normal));
 
         // ----------------------------------------------------------------------------------------------------------------------------------
@@ -167,8 +167,8 @@ namespace WeldeTia.CustomUserControls
 
         public FontWeight LabelFontWeight
         {
-            get { return (FontWeight)GetValue(LabelFontWeigthProperty); }
-            set { SetValue(LabelFontWeigthProperty, value); }
+            get { return (FontWeight)GetValue(LabelFontWeightProperty); }
+            set { SetValue(LabelFontWeightProperty, value); }
         }
 
         // ----------------------------------------------------------------------------------------------------------------------------------
@@ -226,8 +226,8 @@ namespace WeldeTia.CustomUserControls
 
         public FontWeight TextFontWeight
         {
-            get { return (FontWeight)GetValue(TextFontWeigthProperty); }
-            set { SetValue(TextFontWeigthProperty, value); }
+            get { return (FontWeight)GetValue(TextFontWeightProperty); }
+            set { SetValue(TextFontWeightProperty, value); }
         }
 
         // Maximálna dĺžka, ktorú môže zadať používateľ do textového poľa
@@ -261,8 +261,8 @@ namespace WeldeTia.CustomUserControls
 
         public CharacterCasing TextCharacterCasing
         {
-            get { return (CharacterCasing)GetValue(TextCharactedCasingProperty); }
-            set { SetValue(TextCharactedCasingProperty, value); }
+            get { return (CharacterCasing)GetValue(TextCharacterCasingProperty); }
+            set { SetValue(TextCharacterCasingProperty, value); }
         }
 
         // ----------------------------------------------------------------------------------------------------------------------------------
