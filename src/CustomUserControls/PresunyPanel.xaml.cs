@@ -250,7 +250,7 @@ namespace WeldeTia.CustomUserControls
         /// Prefix match on Cislo using string.StartsWith, which is case- and culture-sensitive.
         /// </summary>
         public AutoCompleteFilterPredicate<object> SprostredkovatelFilter =>
-            (searchObject, farma) => ((Farma)farma).Cislo.StartsWith(searchObject);
+            (searchText, farma) => ((Farma)farma).Cislo.StartsWith(searchText);
 
         private void wrapperControl_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
@@ -258,11 +258,11 @@ namespace WeldeTia.CustomUserControls
             {
                 // Any non-null data context is expected to be a FarmaNode.ChildNode. Its Year and
                 // Month select which records are loaded.
-                var newFarmaNode = e.NewValue as FarmaNode.ChildNode;
+                var node = e.NewValue as FarmaNode.ChildNode;
 
-                this.year = newFarmaNode.Year;
-                this.month = newFarmaNode.Month;
-                this.SelectedFarm = newFarmaNode.Farma;
+                this.year = node.Year;
+                this.month = node.Month;
+                this.SelectedFarm = node.Farma;
 
                 WorkInProgressBar.Instance.SetWorkInProgress(true, "Načítavam presuny...");
 

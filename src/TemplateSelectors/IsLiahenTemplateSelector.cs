@@ -15,7 +15,7 @@ namespace WeldeTia.TemplateSelectors
         {
             FrameworkElement element = container as FrameworkElement;
 
-            DataTemplate dt = null;
+            DataTemplate template = null;
             if (element != null && item != null)
             {
                 var farma = item as Farma;
@@ -33,16 +33,16 @@ namespace WeldeTia.TemplateSelectors
                 {
                     if (farma.IsLiahen())
                     {
-                        dt = element.FindResource("liahenTemplate") as DataTemplate;
+                        template = element.FindResource("liahenTemplate") as DataTemplate;
                     }
                     else
                     {
-                        dt = element.FindResource("chovTemplate") as DataTemplate;
+                        template = element.FindResource("chovTemplate") as DataTemplate;
                     }
                 }
             }
 
-            return dt;
+            return template;
         }
     }
 }
