@@ -230,8 +230,8 @@ namespace WeldeTia
                 presunyYears.Remove(x => x.Year == registerZaznam.Datum.Year);
             else if (registerZaznam.Farma.PresunyCount(registerZaznam.Datum.Year, registerZaznam.Datum.Month) == 0)
             {
-                var presunyTopMostYear = (ObservableCollection<FarmaNode.MonthNode>)presunyYears.SingleOrDefault(x => x.Year == registerZaznam.Datum.Year)?.Months.Source;
-                presunyTopMostYear?.Remove(x => x.Year == registerZaznam.Datum.Year && x.Month == registerZaznam.Datum.Month);
+                var presunyMonths = (ObservableCollection<FarmaNode.MonthNode>)presunyYears.SingleOrDefault(x => x.Year == registerZaznam.Datum.Year)?.Months.Source;
+                presunyMonths?.Remove(x => x.Year == registerZaznam.Datum.Year && x.Month == registerZaznam.Datum.Month);
             }
         }
 

@@ -29,7 +29,7 @@ namespace WeldeTia.CustomUserControls
         private RegisterViewModel currentRecord;
         private int? year;
         private int? month;
-        private bool hasRecords;
+        private bool isRegisterInitialized;
         private ObservableCollection<InitPanelRow> initPanelRows;
         private ObservableCollection<PocetZvieratNaFarmeViewModel> animalsCounts;
         private IEnumerable<Krajina> krajiny;
@@ -604,15 +604,14 @@ namespace WeldeTia.CustomUserControls
         }
 
         /// <summary>
-        /// This is backed by hasRecords. The DataTrigger swaps the form template for the init panel
-        /// when it is false.
+        /// The DataTrigger swaps the form template for the init panel when it is false.
         /// </summary>
         public bool IsRegisterInitialized
         {
-            get { return hasRecords; }
+            get { return isRegisterInitialized; }
             set
             {
-                hasRecords = value;
+                isRegisterInitialized = value;
                 OnPropertyChanged();
             }
         }
@@ -663,7 +662,7 @@ namespace WeldeTia.CustomUserControls
             {
                 // This is a prefix match on the registration number, using the culture-sensitive
                 // StartsWith.
-                return (searchObject, viewModel) => (viewModel as Farma).Cislo.StartsWith(searchObject);
+                return (searchText, farma) => (farma as Farma).Cislo.StartsWith(searchText);
             }
         }
 
