@@ -106,8 +106,7 @@ namespace WeldeTia
                 var registerMonths = (ObservableCollection<FarmaNode.MonthNode>)registerTopMostNode.Months.Source;
                 if (!registerMonths.Any(x => x.Month == registerZaznam.Datum.Month))
                 {
-                    var registerChild = new FarmaNode.MonthNode(registerZaznam.Datum.Month, registerZaznam.Datum.Year, registerZaznam.Farma, typeof(FarmaNode.RegisterNode));
-                    registerMonths.Add(registerChild);
+                    registerMonths.Add(new FarmaNode.MonthNode(registerZaznam.Datum.Month, registerZaznam.Datum.Year, registerZaznam.Farma, typeof(FarmaNode.RegisterNode)));
                 }
             }
 
@@ -126,8 +125,7 @@ namespace WeldeTia
                 var hlaseniaMonths = (ObservableCollection<FarmaNode.MonthNode>)hlaseniaTopMostNode.Months.Source;
                 if (!hlaseniaMonths.Any(x => x.Month == registerZaznam.Datum.Month))
                 {
-                    var hlaseniaChild = new FarmaNode.MonthNode(registerZaznam.Datum.Month, registerZaznam.Datum.Year, registerZaznam.Farma, typeof(FarmaNode.HlaseniaNode));
-                    hlaseniaMonths.Add(hlaseniaChild);
+                    hlaseniaMonths.Add(new FarmaNode.MonthNode(registerZaznam.Datum.Month, registerZaznam.Datum.Year, registerZaznam.Farma, typeof(FarmaNode.HlaseniaNode)));
                 }
             }
 
@@ -147,8 +145,7 @@ namespace WeldeTia
                 var presunyMonths = (ObservableCollection<FarmaNode.MonthNode>)presunyTopMostNode.Months.Source;
                 if (!presunyMonths.Any(x => x.Month == registerZaznam.Datum.Month))
                 {
-                    var presunyChild = new FarmaNode.MonthNode(registerZaznam.Datum.Month, registerZaznam.Datum.Year, registerZaznam.Farma, typeof(FarmaNode.PresunyNode));
-                    presunyMonths.Add(presunyChild);
+                    presunyMonths.Add(new FarmaNode.MonthNode(registerZaznam.Datum.Month, registerZaznam.Datum.Year, registerZaznam.Farma, typeof(FarmaNode.PresunyNode)));
                 }
             }
         }
@@ -174,8 +171,7 @@ namespace WeldeTia
                     var presunMonths = (ObservableCollection<FarmaNode.MonthNode>)presunTopMostNode.Months.Source;
                     if (!presunMonths.Any(x => x.Month == model.Datum.Month))
                     {
-                        var presunChild = new FarmaNode.MonthNode(model.Datum.Month, model.Datum.Year, model.Farma, typeof(FarmaNode.PresunyNode));
-                        presunMonths.Add(presunChild);
+                        presunMonths.Add(new FarmaNode.MonthNode(model.Datum.Month, model.Datum.Year, model.Farma, typeof(FarmaNode.PresunyNode)));
                     }
                 }
             }
@@ -386,8 +382,7 @@ namespace WeldeTia
         {
             if (topLevel.DataContext is FarmaNode)
             {
-                IEnumerable<TreeViewItem> topMostNodes = topLevel.FindVisualChildren<TreeViewItem>().Where(x => x.DataContext.GetType() == nodeType);
-                TreeViewItem topMostNode = topMostNodes.First();
+                TreeViewItem topMostNode = topLevel.FindVisualChildren<TreeViewItem>().Where(x => x.DataContext.GetType() == nodeType).First();
 
                 topMostNode.IsExpanded = true;
                 topLevel.UpdateLayout(); // Using this to force "generation" of child controls
@@ -453,8 +448,7 @@ namespace WeldeTia
             var hlaseniaTopNode = farmNode.ChildNodes[1] as FarmaNode.HlaseniaNode;
             var yearNode = ((ObservableCollection<FarmaNode.YearNode>)hlaseniaTopNode.Years.Source).Single(x => x.Year == year);
 
-            var child = new FarmaNode.MonthNode(month, year, SelectedFarm, typeof(FarmaNode.HlaseniaNode));
-            ((ObservableCollection<FarmaNode.MonthNode>)yearNode.Months.Source).Add(child);
+            ((ObservableCollection<FarmaNode.MonthNode>)yearNode.Months.Source).Add(new FarmaNode.MonthNode(month, year, SelectedFarm, typeof(FarmaNode.HlaseniaNode)));
         }
 
         private void BackupDatabase_Clicked(object sender, RoutedEventArgs e)

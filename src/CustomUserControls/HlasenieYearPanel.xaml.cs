@@ -137,8 +137,7 @@ namespace WeldeTia.CustomUserControls
             var clickedMonthNode = (yearNode.Months.Source as ObservableCollection<MonthNode>)
                 .Single(x => x.Month == clickedDataContext.Key);
 
-            var mainWindow = Window.GetWindow(this) as MainWindow;
-            mainWindow.SelectMonth(clickedMonthNode);
+            (Window.GetWindow(this) as MainWindow).SelectMonth(clickedMonthNode);
         }
     }
 }

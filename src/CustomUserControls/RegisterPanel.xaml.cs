@@ -668,8 +668,7 @@ namespace WeldeTia.CustomUserControls
 
         private void RegisterRowDelete_Clicked(object sender, RoutedEventArgs e)
         {
-            RegisterViewModel viewModel = (sender as MenuItem).DataContext as RegisterViewModel;
-            DeleteRecord(viewModel);
+            DeleteRecord((sender as MenuItem).DataContext as RegisterViewModel);
         }
 
         private async void DeleteRecord(RegisterViewModel viewModel)
