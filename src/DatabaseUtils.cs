@@ -1353,7 +1353,7 @@ namespace WeldeTia
                                                                 && x.Charakter == charakter);
         }
 
-        private IEnumerable<NumberedRegisterViewModel> GetPreviouwRowNumberQuery(Type type, RegisterViewModel viewModel)
+        private IEnumerable<NumberedRegisterViewModel> GetPreviousRowNumberQuery(Type type, RegisterViewModel viewModel)
         {
             return this.db.Registers.Where(
                             x => x.CisloFarmy == viewModel.Farma.Cislo
