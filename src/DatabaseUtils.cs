@@ -301,7 +301,7 @@ namespace WeldeTia
 
         public Tuple<int, int> GetHlasenieStavy(string cisloFarmy, int year, int month, int druh, char kategoria, string charakter)
         {
-            var firstDayLowerBound = 0;
+            var konecnyStav = 0;
             var result = this.db.Registers
                 .Where(x => x.CisloFarmy == cisloFarmy && x.Datum.Year == year && x.Datum.Month == month && x.Druh == druh && x.Kategoria == kategoria && x.Charakter == charakter.ToString())
                 .AsEnumerable().OrderBy(x => x, new RegisterComparer(WeldeTia.Enums.SortOrder.DESC));
@@ -309,9 +309,9 @@ namespace WeldeTia
             // minus its day change, with a missing summary counted as 0. Item2 is the closing
             // count of the first listed row. Last throws when the month has no matching records.
             var lastDayRecord = result.ToList().Last();
-            var firstDayUpperBound = lastDayRecord.KonecnyStav + (lastDayRecord.GetDaySummary() ?? 0) * -1;
-            firstDayLowerBound = result.First().KonecnyStav;
-            return new Tuple<int, int>(firstDayUpperBound, firstDayLowerBound);
+            var pociatocnyStav = lastDayRecord.KonecnyStav + (lastDayRecord.GetDaySummary() ?? 0) * -1;
+            konecnyStav = result.First().KonecnyStav;
+            return new Tuple<int, int>(pociatocnyStav, konecnyStav);
         }
 
         public DateTime? GetDatumVytvoreniaHlasenia(string cisloFarmy, DateTime datum)
@@ -907,7 +907,7 @@ namespace WeldeTia
         public bool CanInsert(RegisterViewModel viewModel, out WeldeTia.db.Register faultRegister)
         {
             var canInsert = false;
-            var rowLedgeredTooFarIsValid = false;
+            var konecnyStavIsValid = false;
             faultRegister = null;
 
             var pRegister = viewModel.GetRegisterFromViewModel();
@@ -916,7 +916,7 @@ namespace WeldeTia
             // Get or calculate new KonecnyStav
             if (this.CalculateKonecnyStav(rowNumber, viewModel) >= 0)
             {
-                rowLedgeredTooFarIsValid = true;
+                konecnyStavIsValid = true;
                 var registers = this.GetNumberedRegisters(pRegister.CisloFarmy, pRegister.Druh, pRegister.Kategoria, pRegister.Charakter);
                 if (registers.Where(x => x.RowNumber < rowNumber).All(x => x.Register.KonecnyStav + viewModel.GetDaySummary() >= 0))
                 {
@@ -930,7 +930,7 @@ namespace WeldeTia
                 }
             }
 
-            return canInsert && rowLedgeredTooFarIsValid;
+            return canInsert && konecnyStavIsValid;
         }
 
         /// <summary>
@@ -940,7 +940,7 @@ namespace WeldeTia
         public bool CanUpdate(RegisterViewModel viewModel, int previousRowSummary, out WeldeTia.db.Register faultRegister)
         {
             var canInsert = false;
-            var rowLedgeredTooFarIsValid = false;
+            var konecnyStavIsValid = false;
             faultRegister = null;
 
             var pRegister = viewModel.GetRegisterFromViewModel();
@@ -949,7 +949,7 @@ namespace WeldeTia
             // Get or calculate new KonecnyStav
             if (this.CalculateKonecnyStav(rowNumber, viewModel) >= 0)
             {
-                rowLedgeredTooFarIsValid = true;
+                konecnyStavIsValid = true;
                 var registers = this.GetNumberedRegisters(pRegister.CisloFarmy, pRegister.Druh, pRegister.Kategoria, pRegister.Charakter);
                 if (registers.Where(x => x.RowNumber < rowNumber).All(x => x.Register.KonecnyStav + (previousRowSummary - viewModel.GetDaySummary()) * -1 >= 0))
                 {
@@ -961,7 +961,7 @@ namespace WeldeTia
                 }
             }
 
-            return canInsert && rowLedgeredTooFarIsValid;
+            return canInsert && konecnyStavIsValid;
         }
 
         /// <summary>
