@@ -360,11 +360,10 @@ namespace WeldeTia
         /// <returns>List of pairs month number and month name</returns>
         public IEnumerable<KeyValuePair<int, string>> GetCreatedHlasenia(bool isLiahen, string cisloFarmy, int year)
         {
-            var dates = this.db.Hlasenies
+            return this.db.Hlasenies
                 .Where(x => x.CisloFarmy == cisloFarmy && x.DatumHlasenia.Year == year)
                 .Select(x => x.DatumHlasenia.Month).ToList()
                 .Select(x => new KeyValuePair<int, string>(x, MonthConverter.ToString(x)));
-            return dates;
         }
 
         /// <summary>
@@ -399,8 +398,7 @@ namespace WeldeTia
             {
                 blankHlasenieCandidates.Add(new KeyValuePair<int, string>(missingMonth, MonthConverter.ToString(missingMonth)));
             }
-            var dates = existedHlaseniaMonths.ToList().Select(x => new KeyValuePair<int, string>(x, MonthConverter.ToString(x)));
-            return dates;
+            return existedHlaseniaMonths.ToList().Select(x => new KeyValuePair<int, string>(x, MonthConverter.ToString(x)));
         }
 
         public void InsertBlankHlasenie(string cisloFarmy, int year, int month, DateTime datumVytvorenia)
@@ -973,8 +971,7 @@ namespace WeldeTia
             var numberedRegisters = this.GetNumberedRegisters(record.CisloFarmy, record.Druh, record.Kategoria, record.Charakter);
             var localRowNumber = numberedRegisters.SingleOrDefault(x => x.Register.ID == record.ID)?.RowNumber;
             rowNumber = localRowNumber;
-            var newerExists = numberedRegisters.Any(x => x.Register.CisloFarmy == record.CisloFarmy && x.RowNumber < (localRowNumber ?? 1));
-            return newerExists;
+            return numberedRegisters.Any(x => x.Register.CisloFarmy == record.CisloFarmy && x.RowNumber < (localRowNumber ?? 1));
         }
 
         /// <summary>
@@ -1456,17 +1453,13 @@ namespace WeldeTia
         {
             // The task only builds the query. The rows are fetched when the caller enumerates the
             // result, and again on each enumeration.
-            Task<IQueryable<Krajina>> treeViewItemsTask = Task.Run(() => this.db.Krajinas.Select(x => x));
-
-            return await treeViewItemsTask;
+            return await Task.Run(() => this.db.Krajinas.Select(x => x));
         }
 
         public async Task<List<Farma>> GetSprostredkovateliaAsync()
         {
             // Intermediaries are the farms whose number starts with "O".
-            Task<List<Farma>> treeViewItemsTask = Task.Run(() => this.db.Farmas.Where(x => System.Data.Linq.SqlClient.SqlMethods.Like(x.Cislo, "O%")).ToList());
-
-            return await treeViewItemsTask;
+            return await Task.Run(() => this.db.Farmas.Where(x => System.Data.Linq.SqlClient.SqlMethods.Like(x.Cislo, "O%")).ToList());
         }
 
         public Task<List<Farma>> GetDodavatelOdberatelAsync(Farma selectedFarm)
