@@ -700,7 +700,7 @@ namespace WeldeTia
 
         public int SelectRegisterCount<T>(WeldeTia.Enums.Kategoria kategoria)
         {
-            return this.db.Registers.Count(x => (int)x.Kategoria == (char)kategoria);
+            return this.db.Registers.Count(x => x.Kategoria == (char)kategoria);
         }
 
         public int SelectRegisterCount<T>(WeldeTia.Enums.CharakterChovu charakter)
@@ -1345,8 +1345,8 @@ namespace WeldeTia
             }
 
             return this.db.PocetZvieratNaFarmes.SingleOrDefault(x => x.CisloFarmy == cisloFarmy
-                                                                && x.Druh == (int)druh
-                                                                && x.Kategoria == (char)kategoria
+                                                                && x.Druh == druh
+                                                                && x.Kategoria == kategoria
                                                                 && x.Charakter == charakter);
         }
 

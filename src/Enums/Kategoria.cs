@@ -43,7 +43,7 @@ namespace WeldeTia.Enums
 
         public override string ToString()
         {
-            return name.ToString();
+            return name;
         }
 
         public override string GetName(string name)
