@@ -789,14 +789,14 @@ namespace WeldeTia
         /// attribute is taken as a DescriptionAttribute. If there are no attributes, ToString() is
         /// returned.
         /// </summary>
-        public static string GetDescription(this IDruhKatChar obj)
+        public static string GetDescription(this IDruhKatChar value)
         {
-            var attributes = obj.GetType().GetField(obj.GetName(obj.ToString())).
+            var attributes = value.GetType().GetField(value.GetName(value.ToString())).
                 GetCustomAttributes(true);
 
             if (attributes.Length == 0)
             {
-                return obj.ToString();
+                return value.ToString();
             }
 
             return (attributes[0] as DescriptionAttribute).Description;

@@ -22,9 +22,9 @@ namespace WeldeTia.Interfaces
         public int CompareTo(object obj)
         {
             if (obj == null) return 1;
-            var otherTemperature = obj as IDruhKatChar;
-            if (otherTemperature != null)
-                return value.CompareTo(otherTemperature.value);
+            var other = obj as IDruhKatChar;
+            if (other != null)
+                return value.CompareTo(other.value);
             else
                 throw new ArgumentException("Object is not of type IDruhKatChar");
         }
