@@ -487,7 +487,7 @@ namespace WeldeTia
 
         #endregion
 
-        #region Dátum Vytvoreni
+        #region Dátum Vytvorenia
         public static DateTime? GetDatumVytvorenia(this HlasenieViewModel vm)
         {
             return DatabaseUtils.Instance.GetDatumVytvoreniaHlasenia(vm.Farma.Cislo, vm.Datum);
@@ -776,7 +776,7 @@ namespace WeldeTia
         }
         #endregion
 
-        #region Update Truck Check Values
+        #region Update Presuny Values
         public static void UpdatePresunyValues(this List<PresunViewModel> presuny)
         {
             DatabaseUtils.Instance.UpdatePresuny(presuny);
