@@ -84,7 +84,7 @@ namespace WeldeTia.XML
                     Riadky.Add(xmlRecord);
                     if (recordVm == null) break;
 
-                    // pairing presun row is the same odd code as in HlasenieViewModel.CreateHlasenieLiahenRecordViewModels()
+                    // pairing presun rows is the same as in PdfHlasenie.SetupChov()
                     // IEModels may have less rows than presunRows so we need to start with presunRows in joining
                     var vyvozyOrdered = recordVm.PresunyGroup
                         .Where(x => x.Item2 > 0)
